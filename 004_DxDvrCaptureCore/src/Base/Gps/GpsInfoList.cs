@@ -1,0 +1,62 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+namespace DxDvrCapture.Core.Base.Gps
+{
+  /// <summary>
+  /// Thread-safe wrapper over the ring buffer; every access takes lstLocker.
+  /// </summary>
+  public class GpsInfoList
+  {
+    protected CircularFIFO<GpsInfo> lstGpsInfo;
+    protected object lstLocker;
+
+    public GpsInfoList(int size)
+    {
+      this.lstGpsInfo = new CircularFIFO<GpsInfo>(size);
+      this.lstLocker = new object();
+    }
+
+    public void Add(GpsInfo gpsInfo)
+    {
+      lock (this.lstLocker)
+        this.lstGpsInfo.Add(gpsInfo);
+    }
+
+    public int Count()
+    {
+      lock (this.lstLocker)
+        return this.lstGpsInfo.Count<GpsInfo>();
+    }
+
+    /// <summary>
+    /// The lock is released on return, so enumeration itself runs unlocked.
+    /// </summary>
+    public IEnumerator Get()
+    {
+      lock (this.lstLocker)
+        return (IEnumerator) this.lstGpsInfo.GetEnumerator();
+    }
+
+    /// <summary>
+    /// Compares time of day only, so fixes from any date match, and a range that crosses midnight
+    /// matches nothing.
+    /// </summary>
+    public List<GpsInfo> Get(DateTime start, DateTime end)
+    {
+      lock (this.lstLocker)
+        return this.lstGpsInfo.Where<GpsInfo>((Func<GpsInfo, bool>) (x => x.Date.TimeOfDay >= start.TimeOfDay && x.Date.TimeOfDay <= end.TimeOfDay)).ToList<GpsInfo>();
+    }
+
+    /// <summary>
+    /// Matches to the second by hour, minute and second, ignoring the date; returns null when none
+    /// match.
+    /// </summary>
+    public GpsInfo Get(DateTime date)
+    {
+      lock (this.lstLocker)
+        return this.lstGpsInfo.Where<GpsInfo>((Func<GpsInfo, bool>) (x => x.Date.Hour == date.Hour && x.Date.Minute == date.Minute && x.Date.Second == date.Second)).FirstOrDefault<GpsInfo>();
+    }
+  }
+}

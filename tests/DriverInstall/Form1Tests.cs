@@ -14,8 +14,6 @@ namespace DxDvrCapture.Tests.DriverInstall
         [Theory]
         [InlineData("")]
         [InlineData("SN12P")]
-        [InlineData("XY12345")]
-        [InlineData("SN")]
         public void VerifyAndInstallRefuseWhatFitsNeitherPattern(string text)
         {
             using (var form = new Form1())

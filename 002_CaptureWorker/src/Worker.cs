@@ -134,7 +134,8 @@ namespace CaptureWorker
                   LstGpsInfo = new GpsInfoList(cameraConf.RecordingDurationPerFileInSec * 100),
                   UseMockDevice = cameraConf.EmulateGpsDevice,
                   DevicePortName = cameraConf.GpsDevicePortName,
-                  DevicePortBaudRate = cameraConf.GpsDevicePortBaudRate
+                  DevicePortBaudRate = cameraConf.GpsDevicePortBaudRate,
+                  AutoDetectGpsDevice = cameraConf.AutoDetectGpsDevice
                 };
 
                 if (cameraConf.ParanoidLogging)

@@ -6,6 +6,6 @@ namespace DxDvrCapture.Core
     public enum EntryTypeEnum : int
     {
         File = 0,
-        Directory = 1
+        Dir = 1
     }
 }

@@ -86,13 +86,13 @@ namespace DxDvrCapture.GpsManager.Managers
         }
 
         /// <summary>
-        /// Rounds to a whole number, e.g. 47.6 becomes 48, and it is stored in each later position
-        /// reading.
+        /// The receiver reports mph; it is converted to km/h and rounded to a whole number, e.g.
+        /// 29.6 mph becomes 48, and it is stored in each later position reading.
         /// </summary>
         public void SpeedReceived(double value)
         {
             GpsVars.GpsFound = true;
-            currentSpeed = Math.Round(value);
+            currentSpeed = Math.Round(value * 1.609344);
 
             if (GpsVars.GpsEventsConsoleLog)
             {

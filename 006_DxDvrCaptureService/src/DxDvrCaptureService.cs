@@ -13,8 +13,8 @@ namespace DxDvrCaptureService
     using log4net;
 
     /// <summary>
-    /// Windows service that runs one Worker per configured camera. ConsoleStart and ConsoleStop run
-    /// the same start and stop paths outside the service host.
+    /// Windows service that runs one Worker per configured camera. ConsoleStart and ConsoleStop start
+    /// and stop the workers outside the service host, ConsoleStart with the devices it is given.
     /// </summary>
     internal class DxDvrCaptureService : ServiceBase
     {
@@ -71,7 +71,7 @@ namespace DxDvrCaptureService
         public void ConsoleStart(bool isImmediateStart, StreamDevices devices)
         {
             this.Devices = devices;
-            string[] args = { isImmediateStart.ToString() };
+            string[] args = { isImmediateStart ? "true" : "false" };
             this.OnStart(args);
         }
 
@@ -142,53 +142,7 @@ namespace DxDvrCaptureService
                 // fills The Worker Dictionary
                 foreach (CameraElement stream in streamDevicesArray.Cameras)
                 {
-                    // Numeric text fields that are empty become 0. Nullable settings fall back to
-                    // the default shown after "??".
-                    CameraConfig cc = new CameraConfig
-                    {
-                        VideoDeviceIndex = stream.VideoDeviceIndex,
-                        AudioDeviceIndex = stream.AudioDeviceIndex,
-                        RecordingFrameRate =
-                            string.IsNullOrEmpty(stream.FrameRate) ? 0 : int.Parse(stream.FrameRate),
-                        RecordingWidth =
-                            string.IsNullOrEmpty(stream.RecordingWidth) ? 0 : int.Parse(stream.RecordingWidth),
-                        RecordingHeight =
-                            string.IsNullOrEmpty(stream.RecordingHeight) ? 0 : int.Parse(stream.RecordingHeight),
-                        VideoCompressor = stream.VideoCompressor,
-                        AudioCompressor = stream.AudioCompressor,
-                        AutoFocus = stream.AutoFocus ?? false,
-                        FocusValue = stream.FocusValue ?? 0,
-                        FileNameDateFormat = stream.FileNameDateFormat,
-                        FileNamePattern = stream.FileNamePattern,
-                        FilePath = stream.FilePath,
-                        TempFilePath = stream.TempFilePath,
-                        TodayFolderNameFormat = stream.TodayFolderNameFormat,
-                        RecordingDurationPerFileInSec = stream.RecordingDurationPerFileInSec,
-                        RecordingSizeLimitMb = stream.RecordingSizeLimitMb,
-                        VideoStreamIndex = string.IsNullOrEmpty(stream.StreamFormatIndex) ? 0 : int.Parse(stream.StreamFormatIndex),
-                        VideoStreamFormat = stream.StreamFormat,
-                        SubtitleDateFormat = stream.SubtitleDateFormat,
-                        WriteSubtitle = stream.WriteSubtitle,
-                        ParanoidLogging = stream.ParanoidLogging ?? false,
-                        EmergencyFolderPath = stream.EmergencyFolderPath,
-                        EmergencyDurationMinutes = stream.EmergencyDurationMinutes ?? 0,
-                        EmergencyFiles = stream.EmergencyFiles ?? 0,
-                        UseGpsDevice = stream.UseGpsDevice ?? false,
-                        GpsLibrary = stream.GpsLibrary.Trim(), // remove leading and trailing spaces
-                        EmulateGpsDevice = stream.EmulateGpsDevice ?? false,
-                        AutoDetectGpsDevice = stream.AutoDetectGpsDevice ?? true,
-                        GpsDevicePortName = stream.GpsDevicePortName,
-                        GpsDevicePortBaudRate = stream.GpsDevicePortBaudRate ?? 4800,
-                        PlaySoundOnRecordStart = stream.PlaySoundOnRecordStart,
-                        PlaySoundOnRecordStartPath = stream.PlaySoundOnRecordStartPath,
-                        PlaySoundOnRecordStartVolume = stream.PlaySoundOnRecordStartVolume,
-                        ShowPreview = stream.ShowPreview,
-                        PreviewWindowWidth = stream.PreviewWindowWidth,
-                        PreviewWindowHeight = stream.PreviewWindowHeight,
-                        PreviewWindowPositionLeft = stream.PreviewWindowPositionLeft,
-                        PreviewWindowPositionTop = stream.PreviewWindowPositionTop,
-                        RunAsService = isImmediateStart
-                    };
+                    CameraConfig cc = CreateCameraConfig(stream, isImmediateStart);
 
                     if (cc.GpsDevicePortBaudRate <= 0)
                     {
@@ -240,6 +194,60 @@ namespace DxDvrCaptureService
                     throw;
                 }
             }
+        }
+
+        /// <summary>
+        /// Builds the recording settings of one configured camera; also used by the codec test.
+        /// </summary>
+        internal static CameraConfig CreateCameraConfig(CameraElement stream, bool isImmediateStart)
+        {
+            // Numeric text fields that are empty become 0. Nullable settings fall back to
+            // the default shown after "??".
+            return new CameraConfig
+            {
+                VideoDeviceIndex = stream.VideoDeviceIndex,
+                AudioDeviceIndex = stream.AudioDeviceIndex,
+                RecordingFrameRate =
+                    string.IsNullOrEmpty(stream.FrameRate) ? 0 : int.Parse(stream.FrameRate),
+                RecordingWidth =
+                    string.IsNullOrEmpty(stream.RecordingWidth) ? 0 : int.Parse(stream.RecordingWidth),
+                RecordingHeight =
+                    string.IsNullOrEmpty(stream.RecordingHeight) ? 0 : int.Parse(stream.RecordingHeight),
+                VideoCompressor = stream.VideoCompressor,
+                AudioCompressor = stream.AudioCompressor,
+                AutoFocus = stream.AutoFocus ?? false,
+                FocusValue = stream.FocusValue ?? 0,
+                FileNameDateFormat = stream.FileNameDateFormat,
+                FileNamePattern = stream.FileNamePattern,
+                FilePath = stream.FilePath,
+                TempFilePath = stream.TempFilePath,
+                TodayFolderNameFormat = stream.TodayFolderNameFormat,
+                RecordingDurationPerFileInSec = stream.RecordingDurationPerFileInSec,
+                RecordingSizeLimitMb = stream.RecordingSizeLimitMb,
+                VideoStreamIndex = string.IsNullOrEmpty(stream.StreamFormatIndex) ? 0 : int.Parse(stream.StreamFormatIndex),
+                VideoStreamFormat = stream.StreamFormat,
+                SubtitleDateFormat = stream.SubtitleDateFormat,
+                WriteSubtitle = stream.WriteSubtitle,
+                ParanoidLogging = stream.ParanoidLogging ?? false,
+                EmergencyFolderPath = stream.EmergencyFolderPath,
+                EmergencyDurationMinutes = stream.EmergencyDurationMinutes ?? 0,
+                EmergencyFiles = stream.EmergencyFiles ?? 0,
+                UseGpsDevice = stream.UseGpsDevice ?? false,
+                GpsLibrary = stream.GpsLibrary.Trim(), // remove leading and trailing spaces
+                EmulateGpsDevice = stream.EmulateGpsDevice ?? false,
+                AutoDetectGpsDevice = stream.AutoDetectGpsDevice ?? true,
+                GpsDevicePortName = stream.GpsDevicePortName,
+                GpsDevicePortBaudRate = stream.GpsDevicePortBaudRate ?? 4800,
+                PlaySoundOnRecordStart = stream.PlaySoundOnRecordStart,
+                PlaySoundOnRecordStartPath = stream.PlaySoundOnRecordStartPath,
+                PlaySoundOnRecordStartVolume = stream.PlaySoundOnRecordStartVolume,
+                ShowPreview = stream.ShowPreview,
+                PreviewWindowWidth = stream.PreviewWindowWidth,
+                PreviewWindowHeight = stream.PreviewWindowHeight,
+                PreviewWindowPositionLeft = stream.PreviewWindowPositionLeft,
+                PreviewWindowPositionTop = stream.PreviewWindowPositionTop,
+                RunAsService = isImmediateStart
+            };
         }
 
         /// <summary>
@@ -305,7 +313,7 @@ namespace DxDvrCaptureService
             // DxDvrCaptureService
             // 
             this.CanShutdown = true;
-            this.ServiceName = "Evolution host service";
+            this.ServiceName = "DirectX DVR Capturing service";
             ((System.ComponentModel.ISupportInitialize)(this.eventLog)).EndInit();
         }
     }

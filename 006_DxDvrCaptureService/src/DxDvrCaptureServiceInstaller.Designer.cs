@@ -49,7 +49,7 @@ namespace DxDvrCaptureService
             this.DynamicServiceServiceInstaller.Description = "Allows to capture video from UVC cameras using Console or Windows Service environ" +
     "ment. ";
             this.DynamicServiceServiceInstaller.DisplayName = "DxDvrCapture Service";
-            this.DynamicServiceServiceInstaller.ServiceName = "DxDvrCapture Service";
+            this.DynamicServiceServiceInstaller.ServiceName = "DirectX DVR Capturing service";
             this.DynamicServiceServiceInstaller.StartType = System.ServiceProcess.ServiceStartMode.Automatic;
             // 
             // DxDvrCaptureServiceInstaller

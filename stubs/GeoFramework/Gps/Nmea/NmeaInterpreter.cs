@@ -185,12 +185,6 @@ namespace GeoFramework.Gps.Nmea
             if (w[2] != "A")
                 return;
 
-            var newPosition = new Position(Coordinate(w[3], w[4], 2), Coordinate(w[5], w[6], 3));
-            if (!newPosition.Equals(position))
-            {
-                position = newPosition;
-                PositionChanged?.Invoke(this, new PositionEventArgs(newPosition));
-            }
             if (w[7] != "" && double.Parse(w[7], Nmea) != speed)
             {
                 speed = double.Parse(w[7], Nmea);
@@ -200,6 +194,14 @@ namespace GeoFramework.Gps.Nmea
             {
                 bearing = double.Parse(w[8], Nmea);
                 BearingChanged?.Invoke(this, new AzimuthEventArgs(bearing.Value));
+            }
+
+            // Raised after speed and bearing, so a position's handler sees this sentence's speed.
+            var newPosition = new Position(Coordinate(w[3], w[4], 2), Coordinate(w[5], w[6], 3));
+            if (!newPosition.Equals(position))
+            {
+                position = newPosition;
+                PositionChanged?.Invoke(this, new PositionEventArgs(newPosition));
             }
         }
 

@@ -949,6 +949,613 @@ namespace OpenGPS {
                 }
             }
         }
+        
+        private gpxDataTable tablegpx;
+        
+        private wptDataTable tablewpt;
+        
+        private rteDataTable tablerte;
+        
+        private trkDataTable tabletrk;
+        
+        private trksegDataTable tabletrkseg;
+        
+        private trkptDataTable tabletrkpt;
+        
+        /// <summary>
+        /// The GPX 1.1 tables that hold points: gpx with its wpt, rte and trk children, and
+        /// trk, trkseg, trkpt nested under one another in the GPX 1.1 namespace.
+        /// </summary>
+        public GPX_1_1() {
+            this.InitClass();
+        }
+        
+        public gpxDataTable gpx {
+            get {
+                return this.tablegpx;
+            }
+        }
+        
+        public wptDataTable wpt {
+            get {
+                return this.tablewpt;
+            }
+        }
+        
+        public rteDataTable rte {
+            get {
+                return this.tablerte;
+            }
+        }
+        
+        public trkDataTable trk {
+            get {
+                return this.tabletrk;
+            }
+        }
+        
+        public trksegDataTable trkseg {
+            get {
+                return this.tabletrkseg;
+            }
+        }
+        
+        public trkptDataTable trkpt {
+            get {
+                return this.tabletrkpt;
+            }
+        }
+        
+        private void InitClass() {
+            this.DataSetName = "GPX_1_1";
+            this.Namespace = "http://www.topografix.com/GPX/1/1";
+            this.Locale = new System.Globalization.CultureInfo("en-US");
+            this.tablegpx = new gpxDataTable();
+            base.Tables.Add(this.tablegpx);
+            this.tablewpt = new wptDataTable();
+            base.Tables.Add(this.tablewpt);
+            this.tablerte = new rteDataTable();
+            base.Tables.Add(this.tablerte);
+            this.tabletrk = new trkDataTable();
+            base.Tables.Add(this.tabletrk);
+            this.tabletrkseg = new trksegDataTable();
+            base.Tables.Add(this.tabletrkseg);
+            this.tabletrkpt = new trkptDataTable();
+            base.Tables.Add(this.tabletrkpt);
+            this.AddNestedRelation("gpx_wpt", this.tablegpx.gpx_IdColumn, this.tablewpt.gpx_IdColumn);
+            this.AddNestedRelation("gpx_rte", this.tablegpx.gpx_IdColumn, this.tablerte.gpx_IdColumn);
+            this.AddNestedRelation("gpx_trk", this.tablegpx.gpx_IdColumn, this.tabletrk.gpx_IdColumn);
+            this.AddNestedRelation("trk_trkseg", this.tabletrk.trk_IdColumn, this.tabletrkseg.trk_IdColumn);
+            this.AddNestedRelation("trkseg_trkpt", this.tabletrkseg.trkseg_IdColumn, this.tabletrkpt.trkseg_IdColumn);
+        }
+        
+        private void AddNestedRelation(string name, DataColumn parent, DataColumn child) {
+            this.Relations.Add(new DataRelation(name, new DataColumn[] {
+                            parent}, new DataColumn[] {
+                            child}, false));
+            this.Relations[name].Nested = true;
+        }
+        
+        public partial class wptDataTable : DataTable, System.Collections.IEnumerable {
+            private DataColumn columnlat;
+            private DataColumn columnlon;
+            private DataColumn columnele;
+            private DataColumn columntime;
+            private DataColumn columnmagvar;
+            private DataColumn columngeoidheight;
+            private DataColumn columnname;
+            private DataColumn columncmt;
+            private DataColumn columndesc;
+            private DataColumn columnsrc;
+            private DataColumn columnsym;
+            private DataColumn columntype;
+            private DataColumn columnfix;
+            private DataColumn columnsat;
+            private DataColumn columnhdop;
+            private DataColumn columnvdop;
+            private DataColumn columnpdop;
+            private DataColumn columnageofdgpsdata;
+            private DataColumn columndgpsid;
+            private DataColumn columngpx_Id;
+            
+            private wptRowChangeEventHandler bj;
+            private wptRowChangeEventHandler bk;
+            private wptRowChangeEventHandler bl;
+            private wptRowChangeEventHandler bm;
+            
+            internal wptDataTable() : 
+                    base("wpt") {
+                this.InitClass();
+            }
+            
+            [System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+            
+            internal DataColumn latColumn { get { return this.columnlat; } }
+            internal DataColumn lonColumn { get { return this.columnlon; } }
+            internal DataColumn eleColumn { get { return this.columnele; } }
+            internal DataColumn timeColumn { get { return this.columntime; } }
+            internal DataColumn magvarColumn { get { return this.columnmagvar; } }
+            internal DataColumn geoidheightColumn { get { return this.columngeoidheight; } }
+            internal DataColumn nameColumn { get { return this.columnname; } }
+            internal DataColumn cmtColumn { get { return this.columncmt; } }
+            internal DataColumn descColumn { get { return this.columndesc; } }
+            internal DataColumn srcColumn { get { return this.columnsrc; } }
+            internal DataColumn symColumn { get { return this.columnsym; } }
+            internal DataColumn typeColumn { get { return this.columntype; } }
+            internal DataColumn fixColumn { get { return this.columnfix; } }
+            internal DataColumn satColumn { get { return this.columnsat; } }
+            internal DataColumn hdopColumn { get { return this.columnhdop; } }
+            internal DataColumn vdopColumn { get { return this.columnvdop; } }
+            internal DataColumn pdopColumn { get { return this.columnpdop; } }
+            internal DataColumn ageofdgpsdataColumn { get { return this.columnageofdgpsdata; } }
+            internal DataColumn dgpsidColumn { get { return this.columndgpsid; } }
+        }
+        
+        public partial class trkptDataTable : DataTable, System.Collections.IEnumerable {
+            private DataColumn columnlat;
+            private DataColumn columnlon;
+            private DataColumn columnele;
+            private DataColumn columntime;
+            private DataColumn columnmagvar;
+            private DataColumn columngeoidheight;
+            private DataColumn columnname;
+            private DataColumn columncmt;
+            private DataColumn columndesc;
+            private DataColumn columnsrc;
+            private DataColumn columnsym;
+            private DataColumn columntype;
+            private DataColumn columnfix;
+            private DataColumn columnsat;
+            private DataColumn columnhdop;
+            private DataColumn columnvdop;
+            private DataColumn columnpdop;
+            private DataColumn columnageofdgpsdata;
+            private DataColumn columndgpsid;
+            private DataColumn columntrkseg_Id;
+            
+            private trkptRowChangeEventHandler ce;
+            private trkptRowChangeEventHandler cf;
+            private trkptRowChangeEventHandler cg;
+            private trkptRowChangeEventHandler ch;
+            
+            internal trkptDataTable() : 
+                    base("trkpt") {
+                this.InitClass();
+            }
+            
+            [System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+            
+            internal DataColumn latColumn { get { return this.columnlat; } }
+            internal DataColumn lonColumn { get { return this.columnlon; } }
+            internal DataColumn eleColumn { get { return this.columnele; } }
+            internal DataColumn timeColumn { get { return this.columntime; } }
+            internal DataColumn magvarColumn { get { return this.columnmagvar; } }
+            internal DataColumn geoidheightColumn { get { return this.columngeoidheight; } }
+            internal DataColumn nameColumn { get { return this.columnname; } }
+            internal DataColumn cmtColumn { get { return this.columncmt; } }
+            internal DataColumn descColumn { get { return this.columndesc; } }
+            internal DataColumn srcColumn { get { return this.columnsrc; } }
+            internal DataColumn symColumn { get { return this.columnsym; } }
+            internal DataColumn typeColumn { get { return this.columntype; } }
+            internal DataColumn fixColumn { get { return this.columnfix; } }
+            internal DataColumn satColumn { get { return this.columnsat; } }
+            internal DataColumn hdopColumn { get { return this.columnhdop; } }
+            internal DataColumn vdopColumn { get { return this.columnvdop; } }
+            internal DataColumn pdopColumn { get { return this.columnpdop; } }
+            internal DataColumn ageofdgpsdataColumn { get { return this.columnageofdgpsdata; } }
+            internal DataColumn dgpsidColumn { get { return this.columndgpsid; } }
+            internal DataColumn trkseg_IdColumn { get { return this.columntrkseg_Id; } }
+            
+            public void AddtrkptRow(trkptRow row) {
+                this.Rows.Add(row);
+            }
+            
+            public trkptRow NewtrkptRow() {
+                return ((trkptRow)(this.NewRow()));
+            }
+            
+            public System.Collections.IEnumerator GetEnumerator() {
+                return this.Rows.GetEnumerator();
+            }
+            
+            protected override DataTable CreateInstance() {
+                return new trkptDataTable();
+            }
+            
+            private void InitClass() {
+                this.columnlat = new DataColumn("lat", typeof(decimal), null, System.Data.MappingType.Attribute);
+                base.Columns.Add(this.columnlat);
+                this.columnlon = new DataColumn("lon", typeof(decimal), null, System.Data.MappingType.Attribute);
+                base.Columns.Add(this.columnlon);
+                this.columnele = new DataColumn("ele", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnele);
+                this.columntime = new DataColumn("time", typeof(global::System.DateTime), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime);
+                this.columnmagvar = new DataColumn("magvar", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmagvar);
+                this.columngeoidheight = new DataColumn("geoidheight", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columngeoidheight);
+                this.columnname = new DataColumn("name", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnname);
+                this.columncmt = new DataColumn("cmt", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columncmt);
+                this.columndesc = new DataColumn("desc", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columndesc);
+                this.columnsrc = new DataColumn("src", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsrc);
+                this.columnsym = new DataColumn("sym", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsym);
+                this.columntype = new DataColumn("type", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
+                this.columnfix = new DataColumn("fix", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfix);
+                this.columnsat = new DataColumn("sat", typeof(ulong), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsat);
+                this.columnhdop = new DataColumn("hdop", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnhdop);
+                this.columnvdop = new DataColumn("vdop", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvdop);
+                this.columnpdop = new DataColumn("pdop", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpdop);
+                this.columnageofdgpsdata = new DataColumn("ageofdgpsdata", typeof(decimal), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnageofdgpsdata);
+                this.columndgpsid = new DataColumn("dgpsid", typeof(long), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columndgpsid);
+                this.columntrkseg_Id = new DataColumn("trkseg_Id", typeof(int), null, System.Data.MappingType.Hidden);
+                base.Columns.Add(this.columntrkseg_Id);
+                this.columnlat.AllowDBNull = false;
+                this.columnlat.Namespace = "";
+                this.columnlon.AllowDBNull = false;
+                this.columnlon.Namespace = "";
+            }
+            
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
+                return new trkptRow(builder);
+            }
+            
+            protected override System.Type GetRowType() {
+                return typeof(trkptRow);
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class gpxDataTable : DataTable {
+            private DataColumn columnversion;
+            private DataColumn columncreator;
+            private DataColumn columngpx_Id;
+            
+            internal gpxDataTable() : 
+                    base("gpx") {
+                this.columnversion = new DataColumn("version", typeof(string), null, System.Data.MappingType.Attribute);
+                base.Columns.Add(this.columnversion);
+                this.columncreator = new DataColumn("creator", typeof(string), null, System.Data.MappingType.Attribute);
+                base.Columns.Add(this.columncreator);
+                this.columngpx_Id = new DataColumn("gpx_Id", typeof(int), null, System.Data.MappingType.Hidden);
+                base.Columns.Add(this.columngpx_Id);
+                this.columnversion.Namespace = "";
+                this.columncreator.Namespace = "";
+                this.columngpx_Id.AutoIncrement = true;
+                this.columngpx_Id.AllowDBNull = false;
+                this.columngpx_Id.Unique = true;
+            }
+            
+            internal DataColumn versionColumn { get { return this.columnversion; } }
+            internal DataColumn creatorColumn { get { return this.columncreator; } }
+            internal DataColumn gpx_IdColumn { get { return this.columngpx_Id; } }
+            
+            protected override DataTable CreateInstance() {
+                return new gpxDataTable();
+            }
+            
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
+                return new gpxRow(builder);
+            }
+            
+            protected override System.Type GetRowType() {
+                return typeof(gpxRow);
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class trkDataTable : DataTable {
+            private DataColumn columnname;
+            private DataColumn columntrk_Id;
+            private DataColumn columngpx_Id;
+            
+            internal trkDataTable() : 
+                    base("trk") {
+                this.columnname = new DataColumn("name", typeof(string), null, System.Data.MappingType.Element);
+                base.Columns.Add(this.columnname);
+                this.columntrk_Id = new DataColumn("trk_Id", typeof(int), null, System.Data.MappingType.Hidden);
+                base.Columns.Add(this.columntrk_Id);
+                this.columngpx_Id = new DataColumn("gpx_Id", typeof(int), null, System.Data.MappingType.Hidden);
+                base.Columns.Add(this.columngpx_Id);
+                this.columntrk_Id.AutoIncrement = true;
+                this.columntrk_Id.AllowDBNull = false;
+                this.columntrk_Id.Unique = true;
+            }
+            
+            internal DataColumn nameColumn { get { return this.columnname; } }
+            internal DataColumn trk_IdColumn { get { return this.columntrk_Id; } }
+            internal DataColumn gpx_IdColumn { get { return this.columngpx_Id; } }
+            
+            protected override DataTable CreateInstance() {
+                return new trkDataTable();
+            }
+            
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
+                return new trkRow(builder);
+            }
+            
+            protected override System.Type GetRowType() {
+                return typeof(trkRow);
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class trksegDataTable : DataTable {
+            private DataColumn columntrkseg_Id;
+            private DataColumn columntrk_Id;
+            
+            internal trksegDataTable() : 
+                    base("trkseg") {
+                this.columntrkseg_Id = new DataColumn("trkseg_Id", typeof(int), null, System.Data.MappingType.Hidden);
+                base.Columns.Add(this.columntrkseg_Id);
+                this.columntrk_Id = new DataColumn("trk_Id", typeof(int), null, System.Data.MappingType.Hidden);
+                base.Columns.Add(this.columntrk_Id);
+                this.columntrkseg_Id.AutoIncrement = true;
+                this.columntrkseg_Id.AllowDBNull = false;
+                this.columntrkseg_Id.Unique = true;
+            }
+            
+            internal DataColumn trkseg_IdColumn { get { return this.columntrkseg_Id; } }
+            internal DataColumn trk_IdColumn { get { return this.columntrk_Id; } }
+            
+            protected override DataTable CreateInstance() {
+                return new trksegDataTable();
+            }
+            
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
+                return new trksegRow(builder);
+            }
+            
+            protected override System.Type GetRowType() {
+                return typeof(trksegRow);
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class gpxRow : DataRow {
+            internal gpxRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class trkRow : DataRow {
+            internal trkRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class trksegRow : DataRow {
+            internal trksegRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class rteptRow : DataRow {
+            internal rteptRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class metadataRow : DataRow {
+            internal metadataRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class authorRow : DataRow {
+            internal authorRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class emailRow : DataRow {
+            internal emailRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class copyrightRow : DataRow {
+            internal copyrightRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class boundsRow : DataRow {
+            internal boundsRow(DataRowBuilder rb) : 
+                    base(rb) {
+            }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class gpxRowChangeEvent : EventArgs {
+            private gpxRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public gpxRowChangeEvent(gpxRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public gpxRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class metadataRowChangeEvent : EventArgs {
+            private metadataRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public metadataRowChangeEvent(metadataRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public metadataRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class authorRowChangeEvent : EventArgs {
+            private authorRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public authorRowChangeEvent(authorRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public authorRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class emailRowChangeEvent : EventArgs {
+            private emailRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public emailRowChangeEvent(emailRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public emailRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class copyrightRowChangeEvent : EventArgs {
+            private copyrightRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public copyrightRowChangeEvent(copyrightRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public copyrightRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class boundsRowChangeEvent : EventArgs {
+            private boundsRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public boundsRowChangeEvent(boundsRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public boundsRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class rteRowChangeEvent : EventArgs {
+            private rteRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public rteRowChangeEvent(rteRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public rteRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class rteptRowChangeEvent : EventArgs {
+            private rteptRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public rteptRowChangeEvent(rteptRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public rteptRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class trkRowChangeEvent : EventArgs {
+            private trkRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public trkRowChangeEvent(trkRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public trkRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
+        
+        [System.Diagnostics.DebuggerStepThroughAttribute()]
+        public class trksegRowChangeEvent : EventArgs {
+            private trksegRow eventRow;
+            
+            private DataRowAction eventAction;
+            
+            public trksegRowChangeEvent(trksegRow row, DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+            
+            public trksegRow Row { get { return this.eventRow; } }
+            
+            public DataRowAction Action { get { return this.eventAction; } }
+        }
     }
 }
 

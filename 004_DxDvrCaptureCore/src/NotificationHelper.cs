@@ -35,8 +35,8 @@ namespace DxDvrCapture.Core
             foreach (var videoDevice in videoDevices)
             {
                 // Subkey names are expected as "Camera" plus a number; any other subkey makes
-                // int.Parse throw.
-                var cameraIndex = int.Parse(videoDevice.Replace("Camera", ""));
+                // int.Parse throw. The prefix is cut by length, as Mono lists subkeys lower-cased.
+                var cameraIndex = int.Parse(videoDevice.Substring("Camera".Length));
                 isError = RegistryHelper.ReadIntSubKey(cameraIndex, "IsError") > 0;
                 if (isError)
                 {
@@ -89,7 +89,7 @@ namespace DxDvrCapture.Core
             var videoDevices = RegistryHelper.GetVideoDevices();
             foreach (var videoDevice in videoDevices)
             {
-                var cameraIndex = int.Parse(videoDevice.Replace("Camera", ""));
+                var cameraIndex = int.Parse(videoDevice.Substring("Camera".Length));
                 isError = RegistryHelper.ReadIntSubKey(cameraIndex, "IsError") > 0;
                 if (isError)
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using centrafuse.Plugins;
 using CFDxDvrCapturePlugin;
@@ -98,45 +99,53 @@ namespace DxDvrCapture.Tests.Plugin
         }
 
         /// <summary>
-        /// A console that, while the first alert waits for its answer, lets another tick's checks
-        /// run, as the front-end's message loop would.
+        /// A console that, while the first alert waits for its answer, lets another timer tick run,
+        /// as the front-end's message loop would, and notes how many alerts were open at once.
+        /// Every answer is OK.
         /// </summary>
         private class TickingConsole : StringReader
         {
-            private readonly CFDxDvrCapture plugin;
-            public int Answers;
+            private readonly Action tick;
+            private int answers;
+            private int open;
+            public int MostOpen;
 
-            public TickingConsole(CFDxDvrCapture plugin) : base("")
+            public TickingConsole(Action tick) : base("")
             {
-                this.plugin = plugin;
+                this.tick = tick;
             }
 
             public override string ReadLine()
             {
-                if (Answers++ == 0)
-                {
-                    plugin.CheckForService();
-                    plugin.CheckForErrors();
-                }
+                MostOpen = Math.Max(MostOpen, ++open);
+                if (answers++ == 0)
+                    tick();
+                open--;
                 return "";
             }
         }
 
         [Fact]
-        public void OneAlertAtATimeUntilOkThenErrorsAreReset()
+        public void TimerTickShowsOneAlertAtATimeResetsOnOkAndRefreshesLabels()
         {
             SetCamera(0, 1, 10);
-            var console = new TickingConsole(plugin);
+            var timerTick = typeof(CFDxDvrCapture).GetMethod("Timer_Tick", BindingFlags.Instance | BindingFlags.NonPublic);
+            Action tick = () => timerTick.Invoke(plugin, new object[] { null, EventArgs.Empty });
+            var console = new TickingConsole(tick);
             string output = Run("", () =>
             {
                 Console.SetIn(console);
-                plugin.CheckForErrors();
+                tick();
             });
 
-            Assert.Equal(1, console.Answers);
+            // The service alert may come first when no service runs.
+            Assert.Equal(1, console.MostOpen);
             Assert.Contains("DxDvrCapture ERROR:\r\nCamera0: no device", output);
             Assert.False(CFDxDvrCapture.isErrorDlgShowed);
             Assert.Equal(0, RegistryHelper.ReadIntSubKey(0, "IsError"));
+            Assert.Equal("Camera 0 state: OK", plugin.CF_getText("LBLINFO3"));
+            Assert.StartsWith("Camera 0 last record on: Today", plugin.CF_getText("LBLINFO2"));
+            Assert.StartsWith("Service state: ", plugin.CF_getText("LBLINFO1"));
         }
 
         [Fact]

@@ -487,14 +487,14 @@ namespace CaptureWorker
         /// <param name="recordingLength">Test recording length in seconds</param>
         public void DoAudioCompressorsTest(int recordingLength)
         {
+            this.RecFilePath = Path.Combine(this.RecFilePath, "AudioCompressorTest_" + DateTime.Now.ToString("HHmmss"));
+            if (!Directory.Exists(this.RecFilePath)) Directory.CreateDirectory(this.RecFilePath);
+
             var audioCompressors = BasicTools.GetAudioCompressors();
             foreach (var compressor in audioCompressors)
             {
                 this.AudioCompressor = null;
                 this.CreateAudioCompressor(compressor);
-
-                this.RecFilePath = Path.Combine(this.RecFilePath, "AudioCompressorTest_" + DateTime.Now.ToString("HHmmss"));
-                if (!Directory.Exists(this.RecFilePath)) Directory.CreateDirectory(this.RecFilePath);
 
                 try
                 {

@@ -20,13 +20,13 @@ namespace CaptureWorker
 
     private BackgroundWorker BackgroundWorker = new BackgroundWorker();
 
-    private static CapturingProcessor CapProcessor { get; set; }
+    private CapturingProcessor CapProcessor { get; set; }
 
     public bool InitializationInProgress { get; set; }
 
-    public static string LastTempFilePath { get; set; }
+    public string LastTempFilePath { get; set; }
 
-    public static string LastFilePath { get; set; }
+    public string LastFilePath { get; set; }
 
     private static GpsVars GpsVars { get; set; }
 
@@ -99,7 +99,7 @@ namespace CaptureWorker
         // The size check and cleanup run before every file, so the oldest recordings are deleted
         // before the next one starts. A false result ends the recording loop and the worker
         // returns.
-        while (RecordingSizeNotReached(
+        while (!BackgroundWorker.CancellationPending && RecordingSizeNotReached(
           recPath,
           cameraConf.RecordingSizeLimitMb,
           cameraConf.ParanoidLogging,

@@ -112,7 +112,8 @@ namespace DirectShowLib
 
     /// <summary>
     /// The device list. The file is DIRECTSHOW_DEVICES when that environment variable is set, else
-    /// DirectShowDevices.txt beside this assembly; it is read again at every enumeration.
+    /// DirectShowDevices.txt beside this assembly (its original place when test runners shadow-copy it);
+    /// it is read again at every enumeration.
     /// </summary>
     public static class DeviceFile
     {
@@ -121,7 +122,7 @@ namespace DirectShowLib
             get
             {
                 return Environment.GetEnvironmentVariable("DIRECTSHOW_DEVICES")
-                    ?? Path.Combine(Path.GetDirectoryName(typeof(DeviceFile).Assembly.Location), "DirectShowDevices.txt");
+                    ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(DeviceFile).Assembly.CodeBase).LocalPath), "DirectShowDevices.txt");
             }
         }
 

@@ -85,9 +85,10 @@ namespace DxDvrCapture.Tests.CaptureWorker
             var worker = new Worker();
 
             worker.Record(config);
-            Assert.True(WaitFor(() => RegistryHelper.ReadIntSubKey(5, "IsError") == 1, 5000));
+            Assert.True(WaitFor(() => RegistryHelper.ReadStringSubKey(5, "LastErrorMessage") != string.Empty, 5000));
             worker.Stop();
 
+            Assert.Equal(1, RegistryHelper.ReadIntSubKey(5, "IsError"));
             Assert.Contains("not found", RegistryHelper.ReadStringSubKey(5, "LastErrorMessage"));
             Assert.NotEqual(string.Empty, RegistryHelper.ReadStringSubKey(5, "LastErrorDate"));
             Assert.Empty(Directory.GetFiles(config.TempFilePath));

@@ -340,6 +340,10 @@ namespace DirectShowLib
         }
     }
 
+    /// <summary>
+    /// Mono hands out objects of ComObjectBase's subclasses as proxies whose fields cannot be reached
+    /// from outside, so the stand-in reaches other objects only through properties and methods.
+    /// </summary>
     internal static class ComObjects
     {
         /// <summary>The IUnknown Mono asks for when it creates one of the stand-in's COM objects.</summary>

@@ -21,7 +21,8 @@ namespace DirectShowLib
 
         private readonly List<IBaseFilter> filters = new List<IBaseFilter>();
         private IntPtr owner;
-        private string window = "hidden";
+        private bool visible;
+        private string position = string.Empty;
 
         /// <summary>Set when a preview stream was rendered, which puts a video renderer in the graph.</summary>
         internal bool HasRenderer { get; set; }
@@ -64,7 +65,7 @@ namespace DirectShowLib
             {
                 foreach (var mux in this.filters.OfType<AviMux>())
                 {
-                    mux.Start(this.HasRenderer ? this.window : "none");
+                    mux.Start(this.HasRenderer ? (this.visible ? "visible" : "hidden") + this.position : "none");
                 }
             }
             catch (Exception e)
@@ -93,7 +94,7 @@ namespace DirectShowLib
 
         public int put_Visible(OABool Visible)
         {
-            this.window = this.window.Replace(Visible == OABool.True ? "hidden" : "visible", Visible == OABool.True ? "visible" : "hidden");
+            this.visible = Visible == OABool.True;
             return this.HasRenderer ? 0 : DsError.E_NOINTERFACE;
         }
 
@@ -111,7 +112,7 @@ namespace DirectShowLib
 
         public int SetWindowPosition(int Left, int Top, int Width, int Height)
         {
-            this.window = string.Format("{0}, {1},{2} {3}x{4}", this.window.Split(',')[0], Left, Top, Width, Height);
+            this.position = string.Format(", {0},{1} {2}x{3}", Left, Top, Width, Height);
             return this.HasRenderer ? 0 : DsError.E_NOINTERFACE;
         }
     }

@@ -38,7 +38,7 @@ namespace DxDvrCaptureService
                 case "formats":
                     foreach (var format in CapturingProcessor.GetVideoStreamFormats(int.Parse(args[1])))
                     {
-                        Console.WriteLine("{0}: {1} {2}", format.Index, format.Name, format.Format);
+                        Console.WriteLine("{0}:{1}", format.Index, format.Name);
                     }
 
                     break;

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.ServiceProcess;
 using System.Text;
 using System.Threading;
 using DxDvrCapture.Core;
@@ -127,6 +128,31 @@ namespace DxDvrCapture.Tests.Service
             Assert.Equal(0.9f, config.PlaySoundOnRecordStartVolume);
             Assert.Equal("dd/MMM/yyy HH:mm:ss", config.SubtitleDateFormat);
             Assert.True(config.RunAsService);
+        }
+
+        [Fact]
+        public void InstallerTakesItsNamesFromAppSettings()
+        {
+            var config = Path.Combine(this.root, "installer.config");
+            File.WriteAllText(config,
+                "<configuration><appSettings><add key=\"ServiceInstall_ServiceName\" value=\" Cam service \" />" +
+                "<add key=\"ServiceInstall_ServiceDisplayName\" value=\"Cam display\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("installer", null, new AppDomainSetup { ApplicationBase = BinFolder, ConfigurationFile = config });
+            try
+            {
+                domain.DoCallBack(ReadInstallerNames);
+                Assert.Equal("Cam service|Cam display", domain.GetData("names"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ReadInstallerNames()
+        {
+            var service = new DxDvrCaptureServiceInstaller().Installers.OfType<ServiceInstaller>().Single();
+            AppDomain.CurrentDomain.SetData("names", service.ServiceName + "|" + service.DisplayName);
         }
     }
 }

@@ -102,10 +102,7 @@ namespace centrafuse.Plugins
             out string resultValue, out string resultText, out object resultObject, object items,
             bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, int option7)
         {
-            var ret = ConsoleDialog.Show(dialog, text, value, out resultValue);
-            resultText = resultValue;
-            resultObject = resultValue;
-            return ret;
+            return ConsoleDialog.Show(dialog, text, value, out resultValue, out resultText, out resultObject);
         }
 
         /// <summary>

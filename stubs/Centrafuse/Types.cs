@@ -54,5 +54,17 @@ namespace centrafuse.Plugins
                 return DialogResult.Cancel;
             return DialogResult.OK;
         }
+
+        /// <summary>
+        /// The full dialog's answer: the text typed stands as its value, text and object.
+        /// </summary>
+        public static DialogResult Show(CF_Dialogs dialog, string text, string value,
+            out string resultValue, out string resultText, out object resultObject)
+        {
+            var ret = Show(dialog, text, value, out resultValue);
+            resultText = resultValue;
+            resultObject = resultValue;
+            return ret;
+        }
     }
 }

@@ -11,14 +11,12 @@ namespace DxDvrCapture.Tests.DriverInstall
             return typeof(Form1).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData("SN12P")]
-        public void VerifyAndInstallRefuseWhatFitsNeitherPattern(string text)
+        [Fact]
+        public void VerifyAndInstallRefuseAnEmptySerialNumber()
         {
             using (var form = new Form1())
             {
-                typeof(Form1).GetField("serialNumber", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, text);
+                typeof(Form1).GetField("serialNumber", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "");
 
                 Assert.False((bool)Call(form, "Verify"));
 

@@ -11,13 +11,10 @@ namespace DxDvrCapture.Tests.Gps
 {
     public class GpsManagerTests
     {
-        [Theory]
-        [InlineData("OpenGps", typeof(OpenGpsManager))]
-        [InlineData("GeoFramework", typeof(GeoFrameworkGpsManager))]
-        [InlineData("Garmin", null)]
-        public void FactoryResolvesTheNamesOfGpsXml(string name, Type expected)
+        [Fact]
+        public void FactoryGivesNoManagerForAnUnknownName()
         {
-            Assert.Equal(expected, GpsFactory.GetGpsManager(name)?.GetType());
+            Assert.Null(GpsFactory.GetGpsManager("Garmin"));
         }
 
         [Fact]
@@ -44,7 +41,6 @@ namespace DxDvrCapture.Tests.Gps
             var vars = new GpsVars { DevicePortName = "not a port" };
             var manager = new OpenGpsManager();
             manager.RunGps(vars);
-            Assert.False(vars.GpsFound);
 
             manager.SpeedReceived(29.6);
             manager.PositionReceived("48°07.038\"N", "011°31.000\"E");

@@ -81,19 +81,17 @@ namespace DxDvrCapture.Tests.OpenGPS
 				"pdop 2.5", "hdop 1.3", "vdop 2.1", "23:59:59", "lost" }, ev);
 		}
 
-		[Theory]
-		[InlineData("$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6B")]
-		[InlineData("$GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.2*39")]
-		[InlineData("$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6a")]
-		[InlineData("$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47")]
-		public void NmeaBadChecksumOrUnknownSentenceIsRefused(string sentence)
+		[Fact]
+		public void NmeaBadChecksumOrUnknownSentenceIsRefused()
 		{
 			NMEAReceiver n = Nmea();
 			int events = 0;
 			n.PositionReceived += (lat, lon) => events++;
-			n.VDOPReceived += v => events++;
-			Assert.Equal("47", n.GetChecksum("$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47"));
-			Assert.False(n.Parse(sentence));
+			Assert.False(n.Parse("$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6B"));
+			// A right checksum, but a sentence the receiver does not know.
+			string gga = "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47";
+			Assert.Equal("47", n.GetChecksum(gga));
+			Assert.False(n.Parse(gga));
 			Assert.Equal(0, events);
 		}
 

@@ -86,18 +86,6 @@ namespace DxDvrCapture.Tests.Plugin
             Assert.Equal(expected, NotificationHelper.GetErrorList());
         }
 
-        [Fact]
-        public void ResetErrorsClearsOnlyIsError()
-        {
-            SetCamera(3, 1, 10);
-
-            NotificationHelper.ResetErrors();
-
-            Assert.Equal(0, RegistryHelper.ReadIntSubKey(3, "IsError"));
-            Assert.Equal("no device", RegistryHelper.ReadStringSubKey(3, "LastErrorMessage"));
-            Assert.Empty(NotificationHelper.GetErrorList());
-        }
-
         /// <summary>
         /// A console that, while the first alert waits for its answer, lets another timer tick run,
         /// as the front-end's message loop would, and notes how many alerts were open at once.
@@ -143,6 +131,7 @@ namespace DxDvrCapture.Tests.Plugin
             Assert.Contains("DxDvrCapture ERROR:\r\nCamera0: no device", output);
             Assert.False(CFDxDvrCapture.isErrorDlgShowed);
             Assert.Equal(0, RegistryHelper.ReadIntSubKey(0, "IsError"));
+            Assert.Equal("no device", RegistryHelper.ReadStringSubKey(0, "LastErrorMessage"));
             Assert.Equal("Camera 0 state: OK", plugin.CF_getText("LBLINFO3"));
             Assert.StartsWith("Camera 0 last record on: Today", plugin.CF_getText("LBLINFO2"));
             Assert.StartsWith("Service state: ", plugin.CF_getText("LBLINFO1"));

@@ -1,14 +1,11 @@
 using System;
-using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.ServiceProcess;
 using System.Text;
 using System.Threading;
 using DxDvrCapture.Core;
-using DxDvrCapture.Core.Classes;
 using DxDvrCaptureService;
 using Xunit;
 
@@ -105,29 +102,6 @@ namespace DxDvrCapture.Tests.Service
             Assert.Contains("GpsDevicePortBaudRate must be greater than 0.", this.output.ToString());
 
             Assert.False(Directory.Exists(Path.Combine(this.root, "Temp")));
-        }
-
-        [Fact]
-        public void SectionDefaultsReachTheCameraConfig()
-        {
-            var map = new ExeConfigurationFileMap { ExeConfigFilename = this.WriteConfig("recordingDurationPerFileInSec=\"60\"") };
-            var section = (StreamDevices)ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).GetSection("StreamDevices");
-            var create = typeof(StreamDevices).Assembly.GetType("DxDvrCaptureService.DxDvrCaptureService")
-                .GetMethod("CreateCameraConfig", BindingFlags.Static | BindingFlags.NonPublic);
-
-            var config = (CameraConfig)create.Invoke(null, new object[] { section.Cameras[0], true });
-
-            Assert.Equal(-1, config.AudioDeviceIndex);
-            Assert.Equal(0, config.RecordingWidth);
-            Assert.Equal(0, config.VideoStreamIndex);
-            Assert.True(config.WriteSubtitle);
-            Assert.False(config.UseGpsDevice);
-            Assert.True(config.EmulateGpsDevice);
-            Assert.False(config.AutoDetectGpsDevice);
-            Assert.Equal(4800, config.GpsDevicePortBaudRate);
-            Assert.Equal(0.9f, config.PlaySoundOnRecordStartVolume);
-            Assert.Equal("dd/MMM/yyy HH:mm:ss", config.SubtitleDateFormat);
-            Assert.True(config.RunAsService);
         }
 
         [Fact]

@@ -37,28 +37,28 @@ namespace DxDvrCapture.Core
 
         public static void AddStringSubKey(int deviceIndex, string name, string value)
         {
-            var cameraKey = CreateOrGetCameraKey(deviceIndex);
-            cameraKey.SetValue(name, value, RegistryValueKind.String);
+            using (var cameraKey = CreateOrGetCameraKey(deviceIndex))
+                cameraKey.SetValue(name, value, RegistryValueKind.String);
         }
 
         public static void AddIntSubKey(int deviceIndex, string name, int value)
         {
-            var cameraKey = CreateOrGetCameraKey(deviceIndex);
-            cameraKey.SetValue(name, value, RegistryValueKind.DWord);
+            using (var cameraKey = CreateOrGetCameraKey(deviceIndex))
+                cameraKey.SetValue(name, value, RegistryValueKind.DWord);
         }
 
         public static int ReadIntSubKey(int deviceIndex, string keyName)
         {
-            var cameraKey = CreateOrGetCameraKey(deviceIndex);
-            // Missing values read as 0; a non-DWORD value makes the cast throw.
-            return (int)cameraKey.GetValue(keyName, 0);
+            using (var cameraKey = CreateOrGetCameraKey(deviceIndex))
+                // Missing values read as 0; a non-DWORD value makes the cast throw.
+                return (int)cameraKey.GetValue(keyName, 0);
         }
 
         public static string ReadStringSubKey(int deviceIndex, string keyName)
         {
-            var cameraKey = CreateOrGetCameraKey(deviceIndex);
-            // Missing values read as an empty string.
-            return cameraKey.GetValue(keyName, "").ToString();
+            using (var cameraKey = CreateOrGetCameraKey(deviceIndex))
+                // Missing values read as an empty string.
+                return cameraKey.GetValue(keyName, "").ToString();
         }
 
         /// <summary>

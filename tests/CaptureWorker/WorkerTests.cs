@@ -6,6 +6,9 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using CaptureWorker;
 using DxDvrCapture.Core;
+using log4net.Appender;
+using log4net.Config;
+using log4net.Core;
 using Xunit;
 
 namespace DxDvrCapture.Tests.CaptureWorker
@@ -84,8 +87,12 @@ namespace DxDvrCapture.Tests.CaptureWorker
             var config = this.Camera(5);
             var worker = new Worker();
 
+            // The worker logs the failure after writing its values. Reading the camera key while the
+            // worker writes it would race in Mono's registry, so the wait watches the log instead.
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(Worker.LogManual.Logger.Repository, log);
             worker.Record(config);
-            Assert.True(WaitFor(() => RegistryHelper.ReadStringSubKey(5, "LastErrorMessage") != string.Empty, 5000));
+            Assert.True(WaitFor(() => log.GetEvents().Any(e => e.Level == Level.Fatal && e.RenderedMessage.Contains("not found")), 5000));
             worker.Stop();
 
             Assert.Equal(1, RegistryHelper.ReadIntSubKey(5, "IsError"));

@@ -68,6 +68,8 @@ namespace DxDvrCapture.Tests.Service
         public void ConsoleStartRecordsAndEnterStopsAndMovesTheLastTempFile()
         {
             this.WriteConfig("streamFormatIndex=\"0\" recordingDurationPerFileInSec=\"2\" writeSubtitle=\"true\"");
+            // Read here first, as the plug-in does while the service runs in its own process.
+            Assert.Empty(RegistryHelper.ReadStringSubKey(1, "RecordingPath"));
             using (var process = this.StartConsole())
             {
                 Thread.Sleep(9000);

@@ -261,6 +261,7 @@ namespace CaptureWorker
                 // GetVideoStreamFormats.
                 var mediaType = this.GetStreamFormat(captureGraphBuilder, this.VideoDevice, this.CamConfig.VideoStreamIndex);
                 this.SetStreamFormat(captureGraphBuilder, this.VideoDevice, mediaType);
+                DsUtils.FreeAMMediaType(mediaType);
             }
 
             if (this.CamConfig.ShowPreview)
@@ -438,9 +439,7 @@ namespace CaptureWorker
             var videoCompressors = BasicTools.GetVideoCompressors();
             foreach (var compressor in videoCompressors)
             {
-                // Clearing the property first means CreateVideoCompressor finds nothing to release
-                // before creating the next compressor.
-                this.VideoCompressor = null;
+                // CreateVideoCompressor releases the previous compressor before creating the next.
                 this.CreateVideoCompressor(compressor);
 
                 try
@@ -493,7 +492,6 @@ namespace CaptureWorker
             var audioCompressors = BasicTools.GetAudioCompressors();
             foreach (var compressor in audioCompressors)
             {
-                this.AudioCompressor = null;
                 this.CreateAudioCompressor(compressor);
 
                 try
@@ -523,6 +521,7 @@ namespace CaptureWorker
                 finally
                 {
                     this.StopRecord();
+                    this.Dispose();
                 }
             }
         }
@@ -715,6 +714,7 @@ namespace CaptureWorker
                             ThrowException(" videoControl.SetMode", e);
                         }
                     }
+                    if (pPin != null) Marshal.ReleaseComObject(pPin);
                 }
             }
             finally
@@ -749,6 +749,7 @@ namespace CaptureWorker
                 // that structure is VideoStreamConfigCaps, which sets the size.
                 IntPtr intPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(VideoStreamConfigCaps)));
                 var hresult = streamConfig.GetStreamCaps(formatIndex, out mediaType, intPtr);
+                Marshal.FreeCoTaskMem(intPtr);
                 // DsError.ThrowExceptionForHR throws only for failure codes, so a nonzero success
                 // code passes through without an exception.
                 if (hresult != 0)
@@ -879,7 +880,6 @@ namespace CaptureWorker
 
             // Release COM objects
             Marshal.FreeCoTaskMem(caGUID.pElems);
-            Marshal.ReleaseComObject(pProp);
 
             //FilterInfo doesn't have standard Release() method
             if (filterInfo.pGraph != null)
@@ -998,6 +998,8 @@ namespace CaptureWorker
                             }
                         }
                     }
+                    Marshal.FreeCoTaskMem(intPtr);
+                    DsUtils.FreeAMMediaType(mediaType);
 
                     // An entry reads like " 640x480 pixels 30 fps YUY2", with the rate rounded to
                     // two decimals.
@@ -1038,6 +1040,7 @@ namespace CaptureWorker
                     Marshal.ReleaseComObject(capGrabber);
                     capGrabber = null;
                 }
+                if (capGraph != null) Marshal.ReleaseComObject(capGraph);
             }
 
             return formatInfoList;

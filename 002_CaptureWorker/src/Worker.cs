@@ -381,8 +381,8 @@ namespace CaptureWorker
     {
        try
        {
-         // An existing destination is never overwritten. The temp file is deleted either way, and
-         // errors are ignored, so a failed copy can lose the recording.
+         // An existing destination is never overwritten. A failed copy is logged and leaves the
+         // temp file, which the next start's temp cleanup deletes.
          if (!File.Exists(destPath))
          {
            File.Copy(sourcePath, destPath);
@@ -393,8 +393,13 @@ namespace CaptureWorker
            File.Delete(sourcePath);
          }
        }
-       catch
+       catch (FileNotFoundException)
        {
+         // No temp file yet, so nothing was recorded to move.
+       }
+       catch (Exception ex)
+       {
+         LogManual.Fatal(ex);
        }
     }
 
@@ -458,12 +463,12 @@ namespace CaptureWorker
         // The recording's extension is swapped for .srt, so "Cam0_x.avi" becomes "Cam0_x.srt".
         fileName = fi.Name.Replace(fi.Extension, ".srt");
 
-        TextWriter tw = new StreamWriter(
-          Path.Combine(recFolder, fileName), false, Encoding.UTF8);
-
-        tw.Write(sb.ToString());
-        tw.Flush();
-        tw.Close();
+        using (TextWriter tw = new StreamWriter(
+          Path.Combine(recFolder, fileName), false, Encoding.UTF8))
+        {
+          tw.Write(sb.ToString());
+          tw.Flush();
+        }
       }
       catch (Exception ex)
       {
@@ -504,8 +509,7 @@ namespace CaptureWorker
 
       StringBuilder sb = new StringBuilder();
 
-      var firstGpsInfo = lGpsInfo.First();
-      var firstGpsDate = firstGpsInfo.Date;
+      var firstGpsDate = start;
 
       int captionNumber = 0;
       int lineNum = 0;
@@ -543,8 +547,8 @@ namespace CaptureWorker
 
         sb.Append(Environment.NewLine);
 
-        // Fixes are matched to each second by minute and second only, starting at the first fix in
-        // the range. A second with no matching fix gets a blank GPS line.
+        // Fixes are matched to each caption's second by minute and second only. A second with no
+        // matching fix gets a blank GPS line.
         var gps = lGpsInfo.FirstOrDefault(
           r => r.Date.Minute == firstGpsDate.Minute &&
                r.Date.Second == firstGpsDate.Second);
@@ -583,12 +587,12 @@ namespace CaptureWorker
         var fi = new FileInfo(fileName);
         fileName = fi.Name.Replace(fi.Extension, ".srt");
 
-        TextWriter tw = new StreamWriter(
-          Path.Combine(recFolder, fileName), false, Encoding.UTF8);
-
-        tw.Write(sb.ToString());
-        tw.Flush();
-        tw.Close();
+        using (TextWriter tw = new StreamWriter(
+          Path.Combine(recFolder, fileName), false, Encoding.UTF8))
+        {
+          tw.Write(sb.ToString());
+          tw.Flush();
+        }
       }
       catch (Exception ex)
       {
@@ -674,23 +678,24 @@ namespace CaptureWorker
             LogManual.Info("Files to process:" + string.Join("; ", filesToProcess));
           }
 
-          // A directory is removed only when it is already empty. The temp and emergency folders
-          // are kept even when empty, which only works if the paths in foldersToIgnore are full
-          // paths in the same form that Directory.GetDirectories returns.
+          // The temp and emergency folders and their files are kept, which only works if the
+          // paths in foldersToIgnore are full paths in the same form that
+          // Directory.GetDirectories returns. Any other directory is removed only when it is
+          // already empty.
+          if (foldersToIgnore.Contains(dirToProcess))
+          {
+            if (paranoidLogging)
+            {
+              LogManual.Info(string.Format("Skip DIR '{0}'...", dirToProcess));
+            }
+
+            continue;
+          }
+
           if (filesToProcess.Length == 0)
           {
             try
             {
-              if (foldersToIgnore.Contains(dirToProcess))
-              {
-                if (paranoidLogging)
-                {
-                  LogManual.Info(string.Format("Skip DIR '{0}'...", dirToProcess));
-                }
-
-                continue;
-              }
-
               if (paranoidLogging)
               {
                 LogManual.Info(string.Format("Trying to cleanup DIR '{0}'...", dirToProcess));

@@ -26,6 +26,7 @@ namespace DxDvrCapture.Tests.CaptureWorker
                 this.MakeFile("Old/f" + i, 300, 20 - i);
             }
 
+            var kept = this.MakeFile("Emergency/e1", 1, 25);
             this.MakeFile("New/g1", 300, 2);
             this.MakeFile("New/g2", 300, 1);
             var folders = new[] { "Temp", "Emergency", "Old", "New" };
@@ -40,7 +41,7 @@ namespace DxDvrCapture.Tests.CaptureWorker
 
             Assert.Equal(new[] { Path.Combine(this.Root, "Old", "f5") }, Directory.GetFiles(Path.Combine(this.Root, "Old")));
             Assert.Equal(2, Directory.GetFiles(Path.Combine(this.Root, "New")).Length);
-            Assert.True(Directory.Exists(ignored[0]) && Directory.Exists(ignored[1]));
+            Assert.True(Directory.Exists(ignored[0]) && File.Exists(kept));
         }
 
         [Fact]

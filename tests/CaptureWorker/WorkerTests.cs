@@ -100,5 +100,20 @@ namespace DxDvrCapture.Tests.CaptureWorker
             Assert.NotEqual(string.Empty, RegistryHelper.ReadStringSubKey(5, "LastErrorDate"));
             Assert.Empty(Directory.GetFiles(config.TempFilePath));
         }
+
+        [Fact]
+        public void AFailedMoveFromTempIsLoggedAndKeepsTheRecording()
+        {
+            var temp = Path.Combine(this.Root, "rec.avi");
+            File.WriteAllText(temp, "frames");
+            var worker = new Worker { LastTempFilePath = temp, LastFilePath = Path.Combine(this.Root, "gone", "Cam0_rec.avi") };
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(Worker.LogManual.Logger.Repository, log);
+
+            worker.CleanTemp();
+
+            Assert.Contains(log.GetEvents(), e => e.Level == Level.Fatal && e.MessageObject is DirectoryNotFoundException);
+            Assert.True(File.Exists(temp));
+        }
     }
 }

@@ -204,8 +204,8 @@ namespace CaptureWorker
 
             try
             {
-              // This flag is cleared only when the constructor succeeds. If it throws, the flag
-              // stays true until the next loop pass sets it again.
+              // This flag is cleared when the constructor returns, or in the catch below when it
+              // throws, so a failing device does not hold back the service's other workers.
               InitializationInProgress = true;
               // INIT
               CapProcessor = new CapturingProcessor(
@@ -313,6 +313,7 @@ namespace CaptureWorker
             }
             catch (Exception ex)
             {
+              InitializationInProgress = false;
               RegistryHelper.AddIntSubKey(
                 cameraConf.VideoDeviceIndex, "IsError", 1);
 

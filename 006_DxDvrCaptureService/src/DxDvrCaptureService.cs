@@ -5,6 +5,7 @@ namespace DxDvrCaptureService
     using System.ComponentModel;
     using System.Diagnostics;
     using System.ServiceProcess;
+    using System.Threading;
 
     using CaptureWorker;
 
@@ -160,14 +161,15 @@ namespace DxDvrCaptureService
                 foreach (KeyValuePair<CameraConfig, Worker> kp in this.Workers)
                 {
                     // start workers (only one at a time to not conflict when building the COM caches)
-                    if (this.WorkerCanStart())
+                    while (!this.WorkerCanStart())
                     {
-                        // Record is called only when WorkerCanStart found no worker initializing
-                        // at that moment.
-                        Worker worker = kp.Value;
-                        CameraConfig cameraConfig = kp.Key;
-                        worker.Record(cameraConfig);
+                        Thread.Sleep(500);
                     }
+
+                    // Record is called once WorkerCanStart finds no worker initializing.
+                    Worker worker = kp.Value;
+                    CameraConfig cameraConfig = kp.Key;
+                    worker.Record(cameraConfig);
                 }
 
                 Console.WriteLine("Successfuly started!");

@@ -159,7 +159,7 @@ namespace DxDvrCaptureService
             }
         }
 
-        [ConfigurationProperty("fileNamePattern", DefaultValue = "Rec_{0}.avi)", IsRequired = true)]
+        [ConfigurationProperty("fileNamePattern", DefaultValue = "Rec_{0}.avi", IsRequired = true)]
         public string FileNamePattern
         {
             get

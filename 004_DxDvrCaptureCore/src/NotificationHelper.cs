@@ -21,8 +21,8 @@ namespace DxDvrCapture.Core
         /// </summary>
         public static bool IsServiceRunning(string serviceName)
         {
-            var sc = new ServiceController(serviceName);
-            return sc.Status == ServiceControllerStatus.Running;
+            using (var sc = new ServiceController(serviceName))
+                return sc.Status == ServiceControllerStatus.Running;
         }
 
         public static List<string> GetErrorList()
@@ -67,13 +67,6 @@ namespace DxDvrCapture.Core
                         result.Add(string.Format("Camera{0}: {1}",
                             cameraIndex,
                             "Looks like recording hungs."));
-
-                    // Passes 7 seconds earlier than the check above, so a stalled camera gets both
-                    // entries.
-                    if (lastRecordingStartDate.AddSeconds(lastRecordingDuration + ErrorCheckingInterval + 3) < DateTime.Now)
-                        result.Add(string.Format("Camera{0}: {1}",
-                            cameraIndex,
-                            ""));
                 }
             }
             return result;

@@ -13,7 +13,7 @@ namespace System.ServiceProcess
         Running = 4
     }
 
-    public class ServiceController
+    public class ServiceController : IDisposable
     {
         private readonly string serviceName;
 
@@ -48,6 +48,11 @@ namespace System.ServiceProcess
                     return ServiceControllerStatus.Stopped;
                 }
             }
+        }
+
+        /// <summary>Holds no handle between calls, so there is nothing to release.</summary>
+        public void Dispose()
+        {
         }
     }
 }

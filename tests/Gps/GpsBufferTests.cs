@@ -28,6 +28,9 @@ namespace DxDvrCapture.Tests.Gps
             Assert.Equal(new[] { 4, 5, 6 }, fifo.ToArray());
             Assert.Equal(new[] { 4, 5, 6 }, fifo.Remove(10));
             Assert.Throws<InvalidOperationException>(() => fifo.Remove());
+            fifo.Add(1);
+            fifo.Add(new[] { 2, 3, 4, 5, 6, 7 });
+            Assert.Equal(new[] { 5, 6, 7 }, fifo.ToArray());
         }
 
         [Fact]
@@ -41,6 +44,11 @@ namespace DxDvrCapture.Tests.Gps
             Assert.Equal(new[] { "lat2", "lat3" }, range.Select(f => f.Latitude));
             Assert.Equal("lat4", list.Get(new DateTime(1999, 9, 9, 12, 0, 4, 900)).Latitude);
             Assert.Null(list.Get(new DateTime(2020, 1, 1, 12, 0, 1)));
+
+            // A fix added while another thread enumerates does not break that enumeration.
+            var all = list.Get();
+            list.Add(Fix(5));
+            Assert.True(all.MoveNext());
         }
 
         [Fact]

@@ -77,8 +77,8 @@ namespace DxDvrCapture.Tests.Plugin
 
         [Theory]
         [InlineData(1, 10, new[] { "Camera3: no device" })]
-        [InlineData(0, 1000, new[] { "Camera3: Looks like recording hungs.", "Camera3: " })]
-        [InlineData(0, 10, new string[0])]
+        [InlineData(0, 1000, new[] { "Camera3: Looks like recording hungs." })]
+        [InlineData(0, 305, new string[0])]
         public void ErrorListReportsErrorsAndStalledRecordings(int isError, int startedSecondsAgo, string[] expected)
         {
             SetCamera(3, isError, startedSecondsAgo);

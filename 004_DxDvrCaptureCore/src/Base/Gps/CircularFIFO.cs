@@ -34,7 +34,8 @@ namespace DxDvrCapture.Core.Base.Gps
 
         /// <summary>
         /// Fills free slots first, then evicts as many old items as remain to add. Example:
-        /// capacity 5, count 3, add 4 items: 2 fit, 2 oldest are removed, 2 more are enqueued.
+        /// capacity 5, count 3, add 4 items: 2 fit, 2 oldest are removed, 2 more are enqueued. An
+        /// array longer than Capacity keeps only its last Capacity items.
         /// </summary>
         public void Add(T[] item)
         {
@@ -46,7 +47,7 @@ namespace DxDvrCapture.Core.Base.Gps
             {
                 Remove(item.Length - i);
                 for (; i < item.Length; i++)
-                    CircularBuffer.Enqueue(item[i]);
+                    Add(item[i]);
             }
         }
 

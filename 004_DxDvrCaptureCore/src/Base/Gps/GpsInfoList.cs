@@ -31,12 +31,12 @@ namespace DxDvrCapture.Core.Base.Gps
     }
 
     /// <summary>
-    /// The lock is released on return, so enumeration itself runs unlocked.
+    /// Enumerates a copy taken under the lock, so fixes added meanwhile do not disturb it.
     /// </summary>
     public IEnumerator Get()
     {
       lock (this.lstLocker)
-        return (IEnumerator) this.lstGpsInfo.GetEnumerator();
+        return (IEnumerator) this.lstGpsInfo.ToList<GpsInfo>().GetEnumerator();
     }
 
     /// <summary>

@@ -29,10 +29,12 @@ namespace GarminReceiver
 	}
 
 	/// <summary>
-	/// One position, velocity and time reading (degrees, metres per second, UTC time).
+	/// One position, velocity and time reading (degrees, metres per second, UTC time, and the
+	/// leap seconds that GPS time is ahead of UTC).
 	/// </summary>
 	public class PvtReading
 	{
+		public short LeapSeconds;
 		public float Altitude, Epe, Eph, Epv;
 		public ushort Fix;
 		public DateTime Time;
@@ -204,7 +206,7 @@ namespace GarminReceiver
 			if(PvtReadings.Count == 0)
 				return;
 			PvtReading r = PvtReadings.Dequeue();
-			TimeSpan since = r.Time.ToUniversalTime() - Base;
+			TimeSpan since = r.Time.ToUniversalTime().AddSeconds(r.LeapSeconds) - Base;
 			int weekDays = since.Days / 7 * 7;
 			List<byte> d = new List<byte>();
 			foreach(float f in new float[] { r.Altitude, r.Epe, r.Eph, r.Epv })
@@ -215,7 +217,7 @@ namespace GarminReceiver
 			d.AddRange(BitConverter.GetBytes(r.Longitude * Math.PI / 180.0));
 			foreach(float f in new float[] { r.East, r.North, r.Up, 0f })
 				d.AddRange(BitConverter.GetBytes(f));
-			d.AddRange(BitConverter.GetBytes((short)0));
+			d.AddRange(BitConverter.GetBytes(r.LeapSeconds));
 			d.AddRange(BitConverter.GetBytes((uint)weekDays));
 			Send(51, d.ToArray());
 		}

@@ -126,7 +126,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 			Assert.Equal(T0.AddSeconds(30), points[1].Time.ToUniversalTime());
 			Assert.Equal(34.5m, ((GPX_1_0.trkptRow)gpx.Data.trkpt.Rows[0]).ele);
 
-			r.PvtReadings.Enqueue(new PvtReading { Fix = 3, Latitude = 48.5, Longitude = 11.25, East = 3, North = 4, Eph = 2.5f, Time = T0 });
+			r.PvtReadings.Enqueue(new PvtReading { Fix = 3, Latitude = 48.5, Longitude = 11.25, East = 3, North = 4, Eph = 2.5f, Time = T0, LeapSeconds = 18 });
 			List<string> ev = new List<string>();
 			ManualResetEvent got = new ManualResetEvent(false);
 			GarminCommandMonitorPositionVelocityTime pvt = new GarminCommandMonitorPositionVelocityTime(r);
@@ -150,6 +150,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 		public void TrackPointLayouts(int size)
 		{
 			GarminCommandTransferTracks t = new GarminCommandTransferTracks(Receiver(size));
+			GarminGPXWriter gpx = new GarminGPXWriter(t);
 			List<string> ev = new List<string>();
 			t.BeginNewTrack += (i, dspl, color, name) => ev.Add("begin " + dspl + " " + color + " " + name);
 			t.EndNewTrack += () => ev.Add("end");
@@ -159,6 +160,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 			string extra = size == 13 ? "NaN NaN NaN" : size == 21 ? "34.5 1.5 NaN" : "34.5 1.5 20.25";
 			Assert.Equal(new[] { "begin True 255 ACTIVE LOG", "52.5000 13.2500 2024-05-01T10:00:00 " + extra,
 				"-33.7500 -70.5000 2024-05-01T10:00:30 " + (size == 13 ? "NaN NaN NaN" : "520 0 " + (size == 21 ? "NaN" : "0")), "end" }, ev);
+			Assert.Equal(2, gpx.Data.trkpt.Rows.Count);
 		}
 
 		[Fact]
@@ -177,7 +179,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 			pvt.BearingReceived += b => { ev.Add(b.ToString("0.00")); left.Signal(); };
 			pvt.Start();
 			Assert.True(left.Wait(5000));
-			pvt.Stop();
+			pvt.Dispose();
 			Assert.Equal(new[] { "obtained", "0.00", "90.00", "lost", "180.00", "270.00", "obtained", "45.00",
 				"lost", "116.57", "225.00", "obtained", "296.57" }, ev);
 		}
@@ -194,6 +196,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 			id.Go();
 			Assert.Equal(0x0110, id.product_ID);
 			Assert.Equal("A", id.product_description);
+			Assert.EndsWith("protocols:\r\n", id.ToString());
 			// Request with no data, then the ACK of product data.
 			Assert.Equal("10 FE 00 02 10 03 10 06 02 FF 00 F9 10 03", HexOf(w));
 

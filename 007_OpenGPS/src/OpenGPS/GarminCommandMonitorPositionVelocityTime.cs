@@ -55,10 +55,14 @@ namespace OpenGPS {
       Dispose();
     }
     public void Dispose() {
-      if (_MonitorThread != null) {
-  Stop();
-  if (_MonitorThread.IsAlive) {
-    _MonitorThread.Abort();
+      Thread monitorThread = _MonitorThread;
+      if (monitorThread != null) {
+  try {
+    Stop();
+  } catch (ApplicationException) {
+  }
+  if (monitorThread.IsAlive) {
+    monitorThread.Abort();
   }
       }
       GC.SuppressFinalize(this);
@@ -131,12 +135,13 @@ namespace OpenGPS {
 	_Fix = false;
       }
 
-      // The time is built from a day count added to this base date, then the seconds of that day.
-      // DateTime here has no zone, and ToLocalTime treats it as local time, so no offset is
-      // applied.
+      // The time is built from a day count added to this base date, then the seconds of that day,
+      // less the leap seconds between GPS time and UTC. DateTime here has no zone, and ToLocalTime
+      // treats it as UTC.
       DateTime dt = new DateTime(1989, 12, 31);
       dt = dt.AddDays(bytesTOuint32(data[60], data[61], data[62], data[63]));
       dt = dt.AddSeconds(bytesTOfloat64(data[18], data[19], data[20], data[21], data[22], data[23], data[24], data[25]));
+      dt = dt.AddSeconds(-bytesTOsint16(data[58], data[59]));
       if (DateTimeChanged != null) {
 	DateTimeChanged(dt.ToLocalTime());
       }

@@ -38,14 +38,15 @@ namespace OpenGPS {
 
 		/// <summary>
 		/// A point that arrives before any track header gets a null segment; depth, temperature and
-		/// the new-track flag are not stored.
+		/// the new-track flag are not stored, nor an altitude the point does not have (NaN).
 		/// </summary>
 		public void TrackPointEventHandler(double latitude, double longitude, DateTime time, 
 				double alt, double dpth, double temp, bool new_trk) {
 			GPX_1_0.trkptRow r = data.trkpt.NewtrkptRow();
 			r.lat = (decimal)latitude;
 			r.lon = (decimal)longitude;
-			r.ele = (decimal)alt;
+			if (!double.IsNaN(alt))
+				r.ele = (decimal)alt;
 			r.time = time;
 			r.trksegRow = currTrksegRow;
 			data.trkpt.AddtrkptRow(r);

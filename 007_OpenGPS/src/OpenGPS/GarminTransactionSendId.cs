@@ -14,7 +14,7 @@ namespace OpenGPS {
     private short _software_version;
     private System.String _product_description;
     private System.Collections.Queue _other;
-    private System.Collections.Queue _protocols;
+    private System.Collections.Queue _protocols = new System.Collections.Queue();
 
     public GarminTransactionSendId(Stream s) : base(s) {
     }

@@ -82,7 +82,10 @@ namespace OpenGPS
 			dcb.EofChar=0;
 			dcb.EvtChar=0;
 			if(!_ss.SetPortSettings(dcb))
+			{
+				_ss.Dispose();
 				throw new System.IO.IOException("SerialStream.SetPortSettings returned false");
+			}
 			_responseReaderThread = new System.Threading.Thread(new System.Threading.ThreadStart(ReadResponseThread));
 			_responseReaderThread.Start();
 		}

@@ -106,10 +106,18 @@ namespace OpenGPS
 			DataSet ds=null;
 			DataTable dt=null;
 			DataView dv=null;
-			do
+			try
 			{
-				xtr.Read();
-			} while(xtr.NodeType != System.Xml.XmlNodeType.Element);
+				do
+				{
+					xtr.Read();
+				} while(xtr.NodeType != System.Xml.XmlNodeType.Element);
+			}
+			catch
+			{
+				xtr.Close();
+				throw;
+			}
 			if(xtr.NamespaceURI.StartsWith("http://www.cetusgps.dk/gpx/1.0"))
 			{
 				xtr.Close();

@@ -41,9 +41,8 @@ namespace Ask.Threading {
 		/// <seealso cref="TimedLock.Lock(Object)"/>
 		/// <seealso cref="TimedLock.Lock(Object,TimeSpan)"/>
 		public static TimedLock Lock(Object o, uint milliseconds) {
-			// One millisecond is 10000 ticks, so 5000 ms becomes 50,000,000 ticks; the product is
-			// computed as uint and wraps past about 429,496 ms.
-			return Lock(o, new TimeSpan(10000 * milliseconds));
+			// One millisecond is 10000 ticks, so 5000 ms becomes 50,000,000 ticks.
+			return Lock(o, new TimeSpan(10000L * milliseconds));
 		}
 
 		/// Lock the given object.  This method will block until it can aquire the lock or timeout expires.

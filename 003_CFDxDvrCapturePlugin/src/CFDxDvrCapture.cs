@@ -212,6 +212,8 @@ namespace CFDxDvrCapturePlugin
 
         public override void CF_pluginClose()
         {
+            Timer?.Dispose();
+            CF_events.powerModeChanged -= CFDxDvrCapture_CF_Event_powerModeChanged;
 
             base.CF_pluginClose();
 

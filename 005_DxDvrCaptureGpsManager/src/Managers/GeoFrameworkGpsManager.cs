@@ -74,8 +74,15 @@ namespace DxDvrCapture.GpsManager.Managers
 
         private void InitializeGps()
         {
-            // Devices events are static, so each RunGps call adds one more handler that stays for
-            // the life of the process.
+            // Devices events are static and the manager is resolved once, so each handler is
+            // detached before it is attached again and fires once per event.
+            Devices.DeviceDetectionAttempted -= Devices_DeviceDetectionAttempted;
+            Devices.DeviceDetectionAttemptFailed -= Devices_DeviceDetectionAttemptFailed;
+            Devices.DeviceDetectionStarted -= Devices_DeviceDetectionStarted;
+            Devices.DeviceDetectionCompleted -= Devices_DeviceDetectionCompleted;
+            Devices.DeviceDetectionCanceled -= Devices_DeviceDetectionCanceled;
+            Devices.DeviceDetected -= Devices_DeviceDetected;
+
             Devices.DeviceDetectionAttempted += Devices_DeviceDetectionAttempted;
             Devices.DeviceDetectionAttemptFailed += Devices_DeviceDetectionAttemptFailed;
             Devices.DeviceDetectionStarted += Devices_DeviceDetectionStarted;

@@ -110,9 +110,11 @@ namespace CaptureWorker
         {
             if (this.MediaControl != null) Marshal.ReleaseComObject(this.MediaControl);
             if (this.GraphBuilder != null) Marshal.ReleaseComObject(this.GraphBuilder);
+            if (this.Grabber != null) Marshal.ReleaseComObject(this.Grabber);
 
-            // The collection runs after the releases so that any remaining runtime-callable
-            // wrappers are finalized promptly.
+            // The device filters and compressors are kept, as the codec tests build their next
+            // graph from them. The collection runs after the releases so that any remaining
+            // runtime-callable wrappers are finalized promptly.
             GC.Collect();
         }
 

@@ -510,8 +510,6 @@ namespace CaptureWorker
 
       StringBuilder sb = new StringBuilder();
 
-      var firstGpsDate = start;
-
       int captionNumber = 0;
       int lineNum = 0;
       DateTime dateFrom = new DateTime();
@@ -551,16 +549,16 @@ namespace CaptureWorker
         // Fixes are matched to each caption's second by minute and second only. A second with no
         // matching fix gets a blank GPS line.
         var gps = lGpsInfo.FirstOrDefault(
-          r => r.Date.Minute == firstGpsDate.Minute &&
-               r.Date.Second == firstGpsDate.Second);
+          r => r.Date.Minute == dateTill.Minute &&
+               r.Date.Second == dateTill.Second);
 
         if (gps == null)
         {
           // The fallback takes the first fix in the same minute at or before this second; it may
           // be much earlier than the exact match.
           gps = lGpsInfo.Where(
-            r => r.Date.Minute == firstGpsDate.Minute &&
-                 r.Date.Second <= firstGpsDate.Second).FirstOrDefault();
+            r => r.Date.Minute == dateTill.Minute &&
+                 r.Date.Second <= dateTill.Second).FirstOrDefault();
         }
 
         if (gps != null)
@@ -568,8 +566,6 @@ namespace CaptureWorker
           sb.Append(
             string.Format("{0} {1} {2}km\\h", gps.Longitude, gps.Latitude, gps.Speed));
         }
-
-        firstGpsDate = firstGpsDate.AddSeconds(1);
 
         lineNum++;
         captionNumber++;

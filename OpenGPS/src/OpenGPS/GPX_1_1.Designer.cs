@@ -22,44 +22,44 @@ namespace OpenGPS {
             public event wptRowChangeEventHandler wptRowChanged {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 add {
-                    this.bj += value;
+                    this.wptRowChangedEvent += value;
                 }
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 remove {
-                    this.bj -= value;
+                    this.wptRowChangedEvent -= value;
                 }
             }
             
             public event wptRowChangeEventHandler wptRowChanging {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 add {
-                    this.bk += value;
+                    this.wptRowChangingEvent += value;
                 }
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 remove {
-                    this.bk -= value;
+                    this.wptRowChangingEvent -= value;
                 }
             }
             
             public event wptRowChangeEventHandler wptRowDeleted {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 add {
-                    this.bl += value;
+                    this.wptRowDeletedEvent += value;
                 }
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 remove {
-                    this.bl -= value;
+                    this.wptRowDeletedEvent -= value;
                 }
             }
             
             public event wptRowChangeEventHandler wptRowDeleting {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 add {
-                    this.bm += value;
+                    this.wptRowDeletingEvent += value;
                 }
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
                 remove {
-                    this.bm -= value;
+                    this.wptRowDeletingEvent -= value;
                 }
             }
             
@@ -192,29 +192,29 @@ namespace OpenGPS {
             
             protected override void OnRowChanged(DataRowChangeEventArgs e) {
                 base.OnRowChanged(e);
-                if ((this.bj != null)) {
-                    this.bj(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
+                if ((this.wptRowChangedEvent != null)) {
+                    this.wptRowChangedEvent(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
                 }
             }
             
             protected override void OnRowChanging(DataRowChangeEventArgs e) {
                 base.OnRowChanging(e);
-                if ((this.bk != null)) {
-                    this.bk(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
+                if ((this.wptRowChangingEvent != null)) {
+                    this.wptRowChangingEvent(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
                 }
             }
             
             protected override void OnRowDeleted(DataRowChangeEventArgs e) {
                 base.OnRowDeleted(e);
-                if ((this.bl != null)) {
-                    this.bl(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
+                if ((this.wptRowDeletedEvent != null)) {
+                    this.wptRowDeletedEvent(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
                 }
             }
             
             protected override void OnRowDeleting(DataRowChangeEventArgs e) {
                 base.OnRowDeleting(e);
-                if ((this.bm != null)) {
-                    this.bm(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
+                if ((this.wptRowDeletingEvent != null)) {
+                    this.wptRowDeletingEvent(this, new wptRowChangeEvent(((wptRow)(e.Row)), e.Action));
                 }
             }
             
@@ -1058,10 +1058,10 @@ namespace OpenGPS {
             private DataColumn columndgpsid;
             private DataColumn columngpx_Id;
             
-            private wptRowChangeEventHandler bj;
-            private wptRowChangeEventHandler bk;
-            private wptRowChangeEventHandler bl;
-            private wptRowChangeEventHandler bm;
+            private wptRowChangeEventHandler wptRowChangedEvent;
+            private wptRowChangeEventHandler wptRowChangingEvent;
+            private wptRowChangeEventHandler wptRowDeletedEvent;
+            private wptRowChangeEventHandler wptRowDeletingEvent;
             
             internal wptDataTable() : 
                     base("wpt") {
@@ -1118,10 +1118,10 @@ namespace OpenGPS {
             private DataColumn columndgpsid;
             private DataColumn columntrkseg_Id;
             
-            private trkptRowChangeEventHandler ce;
-            private trkptRowChangeEventHandler cf;
-            private trkptRowChangeEventHandler cg;
-            private trkptRowChangeEventHandler ch;
+            private trkptRowChangeEventHandler trkptRowChangedEvent;
+            private trkptRowChangeEventHandler trkptRowChangingEvent;
+            private trkptRowChangeEventHandler trkptRowDeletedEvent;
+            private trkptRowChangeEventHandler trkptRowDeletingEvent;
             
             internal trkptDataTable() : 
                     base("trkpt") {

@@ -28,8 +28,8 @@ namespace OpenGPS {
             ///</summary>
             protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
                 base.OnRowChanged(e);
-                if ((this.ce != null)) {
-                    this.ce(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
+                if ((this.trkptRowChangedEvent != null)) {
+                    this.trkptRowChangedEvent(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
                 }
             }
             
@@ -38,8 +38,8 @@ namespace OpenGPS {
             ///</summary>
             protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
                 base.OnRowChanging(e);
-                if ((this.cf != null)) {
-                    this.cf(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
+                if ((this.trkptRowChangingEvent != null)) {
+                    this.trkptRowChangingEvent(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
                 }
             }
             
@@ -48,8 +48,8 @@ namespace OpenGPS {
             ///</summary>
             protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
                 base.OnRowDeleted(e);
-                if ((this.cg != null)) {
-                    this.cg(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
+                if ((this.trkptRowDeletedEvent != null)) {
+                    this.trkptRowDeletedEvent(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
                 }
             }
             
@@ -58,8 +58,8 @@ namespace OpenGPS {
             ///</summary>
             protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
                 base.OnRowDeleting(e);
-                if ((this.ch != null)) {
-                    this.ch(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
+                if ((this.trkptRowDeletingEvent != null)) {
+                    this.trkptRowDeletingEvent(this, new trkptRowChangeEvent(((trkptRow)(e.Row)), e.Action));
                 }
             }
             

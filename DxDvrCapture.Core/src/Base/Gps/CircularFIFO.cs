@@ -27,7 +27,7 @@ namespace DxDvrCapture.Core.Base.Gps
         /// </summary>
         public void Add(T item)
         {
-            if (!(Count < Capacity))
+            if (Count >= Capacity)
                 Remove();
             CircularBuffer.Enqueue(item);
         }
@@ -115,7 +115,7 @@ namespace DxDvrCapture.Core.Base.Gps
         /// </summary>
         public void CopyTo(T[] array, int arrayIndex)
         {
-            if (!(array.Length < CircularBuffer.Count))
+            if (array.Length >= CircularBuffer.Count)
                 CircularBuffer.CopyTo(array, 0);
         }
 

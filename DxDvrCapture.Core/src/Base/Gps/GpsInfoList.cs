@@ -27,7 +27,7 @@ namespace DxDvrCapture.Core.Base.Gps
     public int Count()
     {
       lock (this.lstLocker)
-        return this.lstGpsInfo.Count<GpsInfo>();
+        return this.lstGpsInfo.Count();
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ namespace DxDvrCapture.Core.Base.Gps
     public IEnumerator Get()
     {
       lock (this.lstLocker)
-        return (IEnumerator) this.lstGpsInfo.ToList<GpsInfo>().GetEnumerator();
+        return this.lstGpsInfo.ToList().GetEnumerator();
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ namespace DxDvrCapture.Core.Base.Gps
     public List<GpsInfo> Get(DateTime start, DateTime end)
     {
       lock (this.lstLocker)
-        return this.lstGpsInfo.Where<GpsInfo>((Func<GpsInfo, bool>) (x => x.Date.TimeOfDay >= start.TimeOfDay && x.Date.TimeOfDay <= end.TimeOfDay)).ToList<GpsInfo>();
+        return this.lstGpsInfo.Where(x => x.Date.TimeOfDay >= start.TimeOfDay && x.Date.TimeOfDay <= end.TimeOfDay).ToList();
     }
 
     /// <summary>
@@ -56,7 +56,7 @@ namespace DxDvrCapture.Core.Base.Gps
     public GpsInfo Get(DateTime date)
     {
       lock (this.lstLocker)
-        return this.lstGpsInfo.Where<GpsInfo>((Func<GpsInfo, bool>) (x => x.Date.Hour == date.Hour && x.Date.Minute == date.Minute && x.Date.Second == date.Second)).FirstOrDefault<GpsInfo>();
+        return this.lstGpsInfo.Where(x => x.Date.Hour == date.Hour && x.Date.Minute == date.Minute && x.Date.Second == date.Second).FirstOrDefault();
     }
   }
 }

@@ -107,226 +107,213 @@ namespace CaptureWorker
             new DirectoryInfo(cameraConf.TempFilePath).FullName, 
             new DirectoryInfo(cameraConf.EmergencyFolderPath).FullName }))
         {
-          WaitCallback watcherCallback = null;
+          if (cameraConf.PlaySoundOnRecordStart)
           {
-            if (cameraConf.PlaySoundOnRecordStart)
+            if (File.Exists(cameraConf.PlaySoundOnRecordStartPath))
             {
-              if (File.Exists(cameraConf.PlaySoundOnRecordStartPath))
+              var wasapi = new WASAPI(
+                cameraConf.PlaySoundOnRecordStartPath,
+                cameraConf.PlaySoundOnRecordStartVolume);
+            }
+            else
+            {
+              LogManual.Info("Beep on each record is On but wav file is not found.");
+            }
+          }
+
+          if (cameraConf.UseGpsDevice)
+          {
+            // The GPS reader is started once and started again only while no receiver has been
+            // found. Each restart makes a new GpsVars, which drops the fixes collected so far.
+            if (GpsVars == null || !GpsVars.GpsFound)
+            {
+              GpsVars = new GpsVars
               {
-                var wasapi = new WASAPI(
-                  cameraConf.PlaySoundOnRecordStartPath,
-                  cameraConf.PlaySoundOnRecordStartVolume);
-              }
-              else
-              {
-                LogManual.Info("Beep on each record is On but wav file is not found.");
-              }
-            }
-
-            if (cameraConf.UseGpsDevice)
-            {
-              // The GPS reader is started once and started again only while no receiver has been
-              // found. Each restart makes a new GpsVars, which drops the fixes collected so far.
-              if (GpsVars == null || !GpsVars.GpsFound)
-              {
-                GpsVars = new GpsVars
-                {
-                  LstGpsInfo = new GpsInfoList(cameraConf.RecordingDurationPerFileInSec * 100),
-                  UseMockDevice = cameraConf.EmulateGpsDevice,
-                  DevicePortName = cameraConf.GpsDevicePortName,
-                  DevicePortBaudRate = cameraConf.GpsDevicePortBaudRate,
-                  AutoDetectGpsDevice = cameraConf.AutoDetectGpsDevice
-                };
-
-                if (cameraConf.ParanoidLogging)
-                {
-                  LogManual.Info("GPS worker started.");
-                }
-
-                if (string.IsNullOrEmpty(cameraConf.GpsLibrary))
-                {
-                  LogManual.Info("GPS library name not found. GPS will not run");
-                }
-                else
-                {
-                  var gpsFactory = GpsFactory.GetGpsManager(cameraConf.GpsLibrary);
-                  if (gpsFactory != null)
-                  {
-                    ThreadPool.QueueUserWorkItem(
-                     (object w) =>
-                     {
-                       gpsFactory.RunGps(GpsVars);
-                     });
-                  }
-                }
-              }
-            }
-
-            string recFileName = null;
-            string recFolder = null;
-            string tempFile = null;
-
-            // FileNamePattern needs a {0} placeholder for the formatted date. The result gets a
-            // "Cam<index>_" prefix, so recordings from different devices do not collide.
-            string newFileName = string.Format(
-              cameraConf.FileNamePattern, DateTime.Now.ToString(cameraConf.FileNameDateFormat));
-            newFileName = string.Format("Cam{0}_{1}", cameraConf.VideoDeviceIndex, newFileName);
-
-            // Создание каталога за текущей датой.
-            recFolder = DateTime.Now.ToString(cameraConf.TodayFolderNameFormat);
-
-            var fullRecFolder = Path.Combine(cameraConf.FilePath, recFolder);
-
-            recFileName = newFileName;
-
-            var fullRecFileName = Path.Combine(fullRecFolder, recFileName);
-            LastFilePath = fullRecFileName;
-
-            var destFile = fullRecFileName;
-            if (!Directory.Exists(fullRecFolder))
-            {
-              Directory.CreateDirectory(fullRecFolder);
-            }
-
-            // Создание файла записи.
-            var newFileName2 = string.Format(
-              "{0}{1}", DateTime.Now.Ticks, Path.GetExtension(newFileName));
-            var newFile2 = Path.Combine(cameraConf.TempFilePath, newFileName2);
-            LastTempFilePath = newFile2;
-
-            tempFile = newFile2;
-            if (!Directory.Exists(tempFile))
-            {
-              Directory.CreateDirectory(Path.GetDirectoryName(tempFile));
-            }
-
-            DateTime startDate = DateTime.Now;
-
-            try
-            {
-              // This flag is cleared when the constructor returns, or in the catch below when it
-              // throws, so a failing device does not hold back the service's other workers.
-              InitializationInProgress = true;
-              // INIT
-              CapProcessor = new CapturingProcessor(
-                cameraConf, cameraConf.TempFilePath, newFileName2);
+                LstGpsInfo = new GpsInfoList(cameraConf.RecordingDurationPerFileInSec * 100),
+                UseMockDevice = cameraConf.EmulateGpsDevice,
+                DevicePortName = cameraConf.GpsDevicePortName,
+                DevicePortBaudRate = cameraConf.GpsDevicePortBaudRate,
+                AutoDetectGpsDevice = cameraConf.AutoDetectGpsDevice
+              };
 
               if (cameraConf.ParanoidLogging)
               {
-                LogManual.Info("New CapturingProcessor initialized.");
+                LogManual.Info("GPS worker started.");
               }
 
-              InitializationInProgress = false;
-
-              // Disposing the processor at the end of this block releases the capture graph before
-              // the file is moved out of temp.
-              using (CapProcessor)
+              if (string.IsNullOrEmpty(cameraConf.GpsLibrary))
               {
-                if (cameraConf.ParanoidLogging)
-                {
-                  LogManual.Info("Recording started.");
-                }
-
-                var recordingStarted = DateTime.Now;
-                CapProcessor.StartRecord();
-
-                RegistryHelper.AddStringSubKey(
-                  cameraConf.VideoDeviceIndex, "LastRecordingStart",
-                  recordingStarted.ToString("d-MM-yyyy HH:mm:ss"));
-
-                if (cameraConf.WriteSubtitle)
-                {
-                  // Plain time-only subtitles are written at the start of the recording whenever
-                  // GPS data is missing. GPS subtitles are written only after the recording ends,
-                  // because they need the fixes gathered during it.
-                  if (!cameraConf.UseGpsDevice || 
-                    GpsVars == null || 
-                    !GpsVars.GpsFound)
-                  {
-                    if (cameraConf.ParanoidLogging)
-                    {
-                      if (cameraConf.UseGpsDevice)
-                      {
-                        if (GpsVars == null || !GpsVars.GpsFound)
-                        {
-                          LogManual.Info("GPS still not found. Writing sibtitles without GPS data.");
-                        }
-                      }
-                    }
-
-                    WriteSubtitles(
-                      startDate, fullRecFolder, recFileName,
-                      cameraConf.RecordingDurationPerFileInSec,
-                      cameraConf.SubtitleDateFormat);
-                  }
-                }
-
-                // The file length comes from blocking this thread, so a cancel from Stop takes
-                // effect only after this sleep and the next loop check. Stop does call StopRecord
-                // right away.
-                Thread.Sleep(cameraConf.RecordingDurationPerFileInSec * 1000);
-
-                CapProcessor.StopRecord();
-
-                if (cameraConf.ParanoidLogging)
-                {
-                  LogManual.Info("Recording finished.");
-                }
-              }
-
-              // Job done.
-              var dateTill = DateTime.Now;
-              // Write GPS subtitles.
-              if (
-                cameraConf.WriteSubtitle && 
-                cameraConf.UseGpsDevice && 
-                GpsVars != null && 
-                GpsVars.GpsFound)
-              {
-                WriteGpsSubtitles(startDate, dateTill, fullRecFolder, recFileName, cameraConf);
+                LogManual.Info("GPS library name not found. GPS will not run");
               }
               else
               {
-                if (cameraConf.WriteSubtitle && 
-                cameraConf.UseGpsDevice && 
-                GpsVars != null && 
-                !GpsVars.GpsFound)
+                var gpsFactory = GpsFactory.GetGpsManager(cameraConf.GpsLibrary);
+                if (gpsFactory != null)
+                {
+                  ThreadPool.QueueUserWorkItem(
+                   (object w) =>
+                   {
+                     gpsFactory.RunGps(GpsVars);
+                   });
+                }
+              }
+            }
+          }
+
+          // FileNamePattern needs a {0} placeholder for the formatted date. The result gets a
+          // "Cam<index>_" prefix, so recordings from different devices do not collide.
+          string recFileName = string.Format(
+            cameraConf.FileNamePattern, DateTime.Now.ToString(cameraConf.FileNameDateFormat));
+          recFileName = string.Format("Cam{0}_{1}", cameraConf.VideoDeviceIndex, recFileName);
+
+          // Создание каталога за текущей датой.
+          var recFolder = DateTime.Now.ToString(cameraConf.TodayFolderNameFormat);
+
+          var fullRecFolder = Path.Combine(cameraConf.FilePath, recFolder);
+
+          var fullRecFileName = Path.Combine(fullRecFolder, recFileName);
+          LastFilePath = fullRecFileName;
+
+          if (!Directory.Exists(fullRecFolder))
+          {
+            Directory.CreateDirectory(fullRecFolder);
+          }
+
+          // Создание файла записи.
+          var tempFileName = string.Format(
+            "{0}{1}", DateTime.Now.Ticks, Path.GetExtension(recFileName));
+          var tempFile = Path.Combine(cameraConf.TempFilePath, tempFileName);
+          LastTempFilePath = tempFile;
+
+          if (!Directory.Exists(tempFile))
+          {
+            Directory.CreateDirectory(Path.GetDirectoryName(tempFile));
+          }
+
+          DateTime startDate = DateTime.Now;
+
+          try
+          {
+            // This flag is cleared when the constructor returns, or in the catch below when it
+            // throws, so a failing device does not hold back the service's other workers.
+            InitializationInProgress = true;
+            // INIT
+            CapProcessor = new CapturingProcessor(
+              cameraConf, cameraConf.TempFilePath, tempFileName);
+
+            if (cameraConf.ParanoidLogging)
+            {
+              LogManual.Info("New CapturingProcessor initialized.");
+            }
+
+            InitializationInProgress = false;
+
+            // Disposing the processor at the end of this block releases the capture graph before
+            // the file is moved out of temp.
+            using (CapProcessor)
+            {
+              if (cameraConf.ParanoidLogging)
+              {
+                LogManual.Info("Recording started.");
+              }
+
+              var recordingStarted = DateTime.Now;
+              CapProcessor.StartRecord();
+
+              RegistryHelper.AddStringSubKey(
+                cameraConf.VideoDeviceIndex, "LastRecordingStart",
+                recordingStarted.ToString("d-MM-yyyy HH:mm:ss"));
+
+              if (cameraConf.WriteSubtitle)
+              {
+                // Plain time-only subtitles are written at the start of the recording whenever
+                // GPS data is missing. GPS subtitles are written only after the recording ends,
+                // because they need the fixes gathered during it.
+                if (!cameraConf.UseGpsDevice || 
+                  GpsVars == null || 
+                  !GpsVars.GpsFound)
                 {
                   if (cameraConf.ParanoidLogging)
                   {
-                    LogManual.Info("GPS still not found");
+                    if (cameraConf.UseGpsDevice)
+                    {
+                      if (GpsVars == null || !GpsVars.GpsFound)
+                      {
+                        LogManual.Info("GPS still not found. Writing sibtitles without GPS data.");
+                      }
+                    }
                   }
+
+                  WriteSubtitles(
+                    startDate, fullRecFolder, recFileName,
+                    cameraConf.RecordingDurationPerFileInSec,
+                    cameraConf.SubtitleDateFormat);
                 }
               }
 
-              // The file is moved from temp on a pool thread, so the next recording can start
-              // without waiting for the copy.
-              watcherCallback = watcherCallback ?? ((w) =>
+              // The file length comes from blocking this thread, so a cancel from Stop takes
+              // effect only after this sleep and the next loop check. Stop does call StopRecord
+              // right away.
+              Thread.Sleep(cameraConf.RecordingDurationPerFileInSec * 1000);
+
+              CapProcessor.StopRecord();
+
+              if (cameraConf.ParanoidLogging)
               {
-                MoveFromTemp(tempFile, destFile);
-              });
-
-              ThreadPool.QueueUserWorkItem(watcherCallback);
-
-              RegistryHelper.AddIntSubKey(
-                cameraConf.VideoDeviceIndex, "IsError", 0);
+                LogManual.Info("Recording finished.");
+              }
             }
-            catch (Exception ex)
+
+            // Job done.
+            var dateTill = DateTime.Now;
+            // Write GPS subtitles.
+            if (
+              cameraConf.WriteSubtitle && 
+              cameraConf.UseGpsDevice && 
+              GpsVars != null && 
+              GpsVars.GpsFound)
             {
-              InitializationInProgress = false;
-              RegistryHelper.AddIntSubKey(
-                cameraConf.VideoDeviceIndex, "IsError", 1);
-
-              RegistryHelper.AddStringSubKey(
-                cameraConf.VideoDeviceIndex, "LastErrorDate", DateTime.Now.ToString());
-
-              RegistryHelper.AddStringSubKey(
-                cameraConf.VideoDeviceIndex, "LastErrorMessage", ex.Message);
-
-              LogManual.Fatal(ex);
-              // The pause after a failure stops a broken device from retrying in a tight loop.
-              Thread.Sleep(3000);
+              WriteGpsSubtitles(startDate, dateTill, fullRecFolder, recFileName, cameraConf);
             }
+            else
+            {
+              if (cameraConf.WriteSubtitle && 
+              cameraConf.UseGpsDevice && 
+              GpsVars != null && 
+              !GpsVars.GpsFound)
+              {
+                if (cameraConf.ParanoidLogging)
+                {
+                  LogManual.Info("GPS still not found");
+                }
+              }
+            }
+
+            // The file is moved from temp on a pool thread, so the next recording can start
+            // without waiting for the copy.
+            ThreadPool.QueueUserWorkItem((w) =>
+            {
+              MoveFromTemp(tempFile, fullRecFileName);
+            });
+
+            RegistryHelper.AddIntSubKey(
+              cameraConf.VideoDeviceIndex, "IsError", 0);
+          }
+          catch (Exception ex)
+          {
+            InitializationInProgress = false;
+            RegistryHelper.AddIntSubKey(
+              cameraConf.VideoDeviceIndex, "IsError", 1);
+
+            RegistryHelper.AddStringSubKey(
+              cameraConf.VideoDeviceIndex, "LastErrorDate", DateTime.Now.ToString());
+
+            RegistryHelper.AddStringSubKey(
+              cameraConf.VideoDeviceIndex, "LastErrorMessage", ex.Message);
+
+            LogManual.Fatal(ex);
+            // The pause after a failure stops a broken device from retrying in a tight loop.
+            Thread.Sleep(3000);
           }
         }
       }

@@ -745,27 +745,27 @@ namespace CaptureWorker
     }
 
     public static string[] SortByCreationDate(
-      string[] dirsToProcess, 
+      string[] paths, 
       EntryTypeEnum entryType)
     {
-      var datessOfDirs = new DateTime[dirsToProcess.Length];
-      for (int i = 0; i < dirsToProcess.Length; i ++)
+      var creationTimes = new DateTime[paths.Length];
+      for (int i = 0; i < paths.Length; i ++)
       {
         if (entryType == EntryTypeEnum.Dir)
         {
-          datessOfDirs[i] = new DirectoryInfo(dirsToProcess[i]).CreationTime;
+          creationTimes[i] = new DirectoryInfo(paths[i]).CreationTime;
         }
         else
         {
-          datessOfDirs[i] = new FileInfo(dirsToProcess[i]).CreationTime;
+          creationTimes[i] = new FileInfo(paths[i]).CreationTime;
         }
       }
 
       // Sorts the paths in place by their creation times, oldest first. The array passed in is
       // reordered and then returned.
-      Array.Sort(datessOfDirs, dirsToProcess);
+      Array.Sort(creationTimes, paths);
 
-      return dirsToProcess;
+      return paths;
     }
     
     /// <summary>

@@ -50,7 +50,7 @@ namespace CaptureWorker
         private IBaseFilter AudioDevice { get; set; }
         private IBaseFilter VideoCompressor { get; set; }
         private IBaseFilter AudioCompressor { get; set; }
-        private IVideoWindow PerviewWindow { get; set; }
+        private IVideoWindow PreviewWindow { get; set; }
        
 
         #region Public methods
@@ -125,8 +125,7 @@ namespace CaptureWorker
         private void InitGraph()
         {
             this.GraphBuilder = (IGraphBuilder)new FilterGraph();
-            ICaptureGraphBuilder2 captureGraphBuilder = null;
-            captureGraphBuilder = (ICaptureGraphBuilder2)new CaptureGraphBuilder2();
+            ICaptureGraphBuilder2 captureGraphBuilder = (ICaptureGraphBuilder2)new CaptureGraphBuilder2();
             this.Grabber = (ISampleGrabber)new SampleGrabber();            
             this.MediaControl = (IMediaControl)this.GraphBuilder;
 
@@ -161,8 +160,7 @@ namespace CaptureWorker
                 // passed 0 as a placeholder value.
                 if (!this.CamConfig.AutoFocus && this.CamConfig.FocusValue >= 0 && this.CamConfig.FocusValue <= 250)
                 {
-                    var value = CameraControlFlags.Manual;
-                    hr = camCtrl.Set(CameraControlProperty.Focus, CamConfig.FocusValue, value);
+                    hr = camCtrl.Set(CameraControlProperty.Focus, CamConfig.FocusValue, CameraControlFlags.Manual);
                     try
                     {
                         DsError.ThrowExceptionForHR(hr);
@@ -175,8 +173,7 @@ namespace CaptureWorker
                 }
                 else
                 {
-                    var value = CameraControlFlags.Auto;
-                    hr = camCtrl.Set(CameraControlProperty.Focus, 0, value);
+                    hr = camCtrl.Set(CameraControlProperty.Focus, 0, CameraControlFlags.Auto);
                     try
                     {
                         DsError.ThrowExceptionForHR(hr);
@@ -281,38 +278,38 @@ namespace CaptureWorker
                 }
             }            
 
-            var platFormService = false;
+            var settingsDialogQueued = false;
 
             if (this.CamConfig.ShowVideoDeviceSettings)
             {
                 // The dialogs run on pool threads, so InitGraph continues and the graph is started
                 // without waiting for them to close.
                 ThreadPool.QueueUserWorkItem(w => this.DisplayPropertyPage(this.VideoDevice));
-                platFormService = true;
+                settingsDialogQueued = true;
             }
 
             if (this.CamConfig.ShowAudioDeviceSettings)
             {
                 ThreadPool.QueueUserWorkItem(w => this.DisplayPropertyPage(this.AudioDevice));
-                platFormService = true;
+                settingsDialogQueued = true;
             }
 
             if (this.CamConfig.ShowVideoCompressorSettings)
             {
                 ThreadPool.QueueUserWorkItem(w => this.DisplayPropertyPage(this.VideoCompressor));
-                platFormService = true;
+                settingsDialogQueued = true;
             }
 
             if (this.CamConfig.ShowAudioCompressorSettings)
             {
                 ThreadPool.QueueUserWorkItem(w => this.DisplayPropertyPage(this.AudioCompressor));
-                platFormService = true;
+                settingsDialogQueued = true;
             }
 
             // The capture pins are connected to the AVI mux only when no settings dialog was
             // requested. If any dialog is queued, the graph gets only the preview stream (when
             // enabled) and no capture streams.
-            if (!platFormService)
+            if (!settingsDialogQueued)
             {
                 //To video compressor
                 hr = captureGraphBuilder.RenderStream(DirectShowLib.PinCategory.Capture, DirectShowLib.MediaType.Video, this.VideoDevice, this.VideoCompressor, muxFilter);
@@ -343,13 +340,13 @@ namespace CaptureWorker
             {
                 // The filter graph exposes IVideoWindow and forwards calls to the video renderer.
                 // This only works after the preview stream has been rendered above.
-                this.PerviewWindow = (IVideoWindow)GraphBuilder;
+                this.PreviewWindow = (IVideoWindow)GraphBuilder;
                 IntPtr hWnd;
                 // The current owner handle is read and then written back unchanged before the
                 // child style and position are applied.
-                this.PerviewWindow.get_Owner(out hWnd);
+                this.PreviewWindow.get_Owner(out hWnd);
 
-                hr = this.PerviewWindow.put_Owner(hWnd);
+                hr = this.PreviewWindow.put_Owner(hWnd);
                 try
                 {
                     DsError.ThrowExceptionForHR(hr);
@@ -359,7 +356,7 @@ namespace CaptureWorker
                     ThrowException("videoWindow.put_Owner", e);
                 }
 
-                hr = this.PerviewWindow.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipChildren);
+                hr = this.PreviewWindow.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipChildren);
                 try
                 {
                     DsError.ThrowExceptionForHR(hr);
@@ -371,7 +368,7 @@ namespace CaptureWorker
 
                 // The position and size come straight from the configuration, in the owner's
                 // client coordinates.
-                hr = this.PerviewWindow.SetWindowPosition(CamConfig.PreviewWindowPositionLeft, CamConfig.PreviewWindowPositionTop,
+                hr = this.PreviewWindow.SetWindowPosition(CamConfig.PreviewWindowPositionLeft, CamConfig.PreviewWindowPositionTop,
                     CamConfig.PreviewWindowWidth, CamConfig.PreviewWindowHeight);
                 try
                 {
@@ -382,7 +379,7 @@ namespace CaptureWorker
                     ThrowException("videoWindow.SetWindowPosition", e);
                 }
 
-                hr = this.PerviewWindow.put_Visible(OABool.True);
+                hr = this.PreviewWindow.put_Visible(OABool.True);
                 try
                 {
                     DsError.ThrowExceptionForHR(hr);
@@ -859,10 +856,8 @@ namespace CaptureWorker
             {
                 ThrowException("pProp.GetPages", e);
             }
-            IVideoWindow videoWindow = null;
-
             // The dialog is parented to the same window that owns the graph's video window.
-            videoWindow = (IVideoWindow)GraphBuilder;
+            IVideoWindow videoWindow = (IVideoWindow)GraphBuilder;
             IntPtr hWnd;
             videoWindow.get_Owner(out hWnd);
 

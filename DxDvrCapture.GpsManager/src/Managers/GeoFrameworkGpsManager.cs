@@ -185,7 +185,7 @@ namespace DxDvrCapture.GpsManager.Managers
         {
             // Rounds to whole kilometres per hour, e.g. 29.7 km/h becomes 30, whatever unit the
             // device reports.
-            var speed = (Speed)e.Speed;
+            var speed = e.Speed;
             currentSpeed = Math.Round(speed.ToKilometersPerHour().Value);
 
             if (GpsVars.GpsEventsConsoleLog)
@@ -196,8 +196,6 @@ namespace DxDvrCapture.GpsManager.Managers
 
         private void nmeaInterpreter_PositionChanged(object sender, PositionEventArgs e)
         {
-            var date = DateTime.Now;
-
             // Latitude and longitude are kept as strings in the format of GeoFramework's ToString,
             // not as numbers.
             var instGpsInfo = new GpsInfo()

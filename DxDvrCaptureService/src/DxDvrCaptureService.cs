@@ -125,7 +125,7 @@ namespace DxDvrCaptureService
                 bool isImmediateStart = false;
 
                 Console.WriteLine("Starting service...");
-                StreamDevices streamDevicesArray;
+                StreamDevices streamDevices;
 
                 // Exact, case-sensitive comparison with "true". Any other first argument reads the
                 // configuration file.
@@ -133,15 +133,15 @@ namespace DxDvrCaptureService
                 {
                     // Immediately start capture when in console
                     isImmediateStart = true;
-                    streamDevicesArray = this.Devices;
+                    streamDevices = this.Devices;
                 }
                 else
                 {
-                    streamDevicesArray = StreamDevices.Settings;
+                    streamDevices = StreamDevices.Settings;
                 }
 
                 // fills The Worker Dictionary
-                foreach (CameraElement stream in streamDevicesArray.Cameras)
+                foreach (CameraElement stream in streamDevices.Cameras)
                 {
                     CameraConfig cc = CreateCameraConfig(stream, isImmediateStart);
 

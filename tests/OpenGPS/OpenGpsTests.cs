@@ -58,7 +58,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 		}
 
 		[Fact]
-		public void Job17_NmeaSentencesBecomeEvents()
+		public void NmeaSentencesBecomeEvents()
 		{
 			NMEAReceiver n = Nmea();
 			List<string> ev = new List<string>();
@@ -96,14 +96,14 @@ namespace DxDvrCapture.Tests.OpenGPS
 		}
 
 		[Fact]
-		public void Job17_AutoFindWithoutComPortsThrows()
+		public void AutoFindWithoutComPortsThrows()
 		{
 			// This machine's serial ports have no "(COMn)" name, so no receiver can be opened.
 			Assert.Throws<ApplicationException>(() => NMEAReceiver.AutoFind());
 		}
 
 		[Fact]
-		public void Job18_ProductIdTrackDownloadAndPvtMonitor()
+		public void ProductIdTrackDownloadAndPvtMonitor()
 		{
 			GarminReceiverStream r = Receiver(25);
 			GarminTransactionSendId id = new GarminTransactionSendId(r);
@@ -221,7 +221,7 @@ namespace DxDvrCapture.Tests.OpenGPS
 		[InlineData("http://www.topografix.com/GPX/1/0", "<trk><name>x</name>")]
 		[InlineData("http://www.topografix.com/GPX/1/1", "<metadata><name>m</name><bounds minlat=\"1\" minlon=\"1\" maxlat=\"2\" maxlon=\"2\"/></metadata><wpt lat=\"1\" lon=\"2\"/><trk><name>x</name>")]
 		[InlineData("http://www.cetusgps.dk/gpx/1.0", "<trk>")]
-		public void Job19_GetTrackPointsFiltersAndSorts(string ns, string head)
+		public void GetTrackPointsFiltersAndSorts(string ns, string head)
 		{
 			string pt = "<trkpt lat=\"{0}\" lon=\"{1}\"><ele>3</ele><time>2024-05-01T10:00:{2}Z</time></trkpt>";
 			string path = Path.GetTempFileName();

@@ -37,17 +37,17 @@ namespace DxDvrCapture.Core.Base.Gps
         /// capacity 5, count 3, add 4 items: 2 fit, 2 oldest are removed, 2 more are enqueued. An
         /// array longer than Capacity keeps only its last Capacity items.
         /// </summary>
-        public void Add(T[] item)
+        public void Add(T[] items)
         {
             int i = 0;
             int length = Capacity - Count;
-            for (; i < item.Length && i < length; i++)
-                CircularBuffer.Enqueue(item[i]);
-            if (item.Length - i != 0)
+            for (; i < items.Length && i < length; i++)
+                CircularBuffer.Enqueue(items[i]);
+            if (items.Length - i != 0)
             {
-                Remove(item.Length - i);
-                for (; i < item.Length; i++)
-                    Add(item[i]);
+                Remove(items.Length - i);
+                for (; i < items.Length; i++)
+                    Add(items[i]);
             }
         }
 

@@ -57,10 +57,10 @@ namespace DxDvrCaptureService
         }
 
         /// <summary>
-        /// Looks up by position in the file, not by device index. "new" hides the base indexer so
-        /// callers get a typed CameraElement.
+        /// Looks up by position in the file, not by device index, and gives callers a typed
+        /// CameraElement.
         /// </summary>
-        public new CameraElement this[int idx]
+        public CameraElement this[int idx]
         {
             get
             {
